@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using DalnoRa.Game.Common;
+using DalnoRa.Game.Scenes;
+using RenteNor.Utils;
+using UnityEngine.UI;
+
+/// <summary>
+/// Lazy singleton without locks, meant for use from Unity's main thread.
+/// </summary>
+public class EventManager 
+{
+    public enum EventType
+    {
+        //玩家总金额
+        TotalMoney,
+        //玩家名称
+        PlayerName,
+        Sign,
+        BoxReward,
+        OnlineReward,
+        
+        WXUserInfo,
+        Coins,
+        
+        //审核状态 监听
+        InAudit,
+
+    }
+
+    private static EventManager instance;
+
+    public static EventManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new EventManager();
+            }
+                
+            return instance;
+        }
+    }
+
+    private Dictionary<EventType, List<Action>> eventsDic = new Dictionary<EventType, List<Action>>();
+
+    public void AddEvent(EventType eventType, Action doSth)
+    {
+        if (!eventsDic.ContainsKey(eventType))
+        {
+            List<Action> actions=new List<Action>();
+            actions.Add(doSth);
+            eventsDic.Add(eventType,actions);
+        }
+        else
+        {
+            // Adding the same delegate again moves it to the end, so it never runs twice for one
+            // event.
+            if (eventsDic[eventType].Contains(doSth))
+                eventsDic[eventType].Remove(doSth);
+            eventsDic[eventType].Add(doSth);
+        }
+    }
+    public void RemoveEvent(EventType eventType, Action doSth)
+    {
+        if (!eventsDic.ContainsKey(eventType))
+        {
+            return;
+        }
+        if (eventsDic[eventType].Contains(doSth))
+            eventsDic[eventType].Remove(doSth);
+    }
+
+    public void InvokeEventType(EventType eventType)
+    {
+        if (eventsDic.ContainsKey(eventType))
+        {
+            // A handler that adds or removes one for the same event throws, since the list changes
+            // during foreach.
+            foreach (var doEvent in eventsDic[eventType])
+            {
+                doEvent?.Invoke();
+            }
+        }
+    }
+}
