@@ -86,7 +86,7 @@ public class GameConfigManager : MonoBehaviour {
         PuzzleNetManager.Instance.Init(ConfigManager<PuzzleConfig>.Instance.GetConfig().serverUrl);//初始化服务器信息
         EventManager.Instance.InvokeEventType(EventManager.EventType.InAudit);//启用广告
 
-        if (SceneDataManager.Instance.loginState == SceneDataManager.LoginState.NoL) {
+        if (SceneDataManager.Instance.loginState == LoginState.NoLogin) {
 
             SceneDataManager.Instance.VisitLogin();//游客登录
         }

@@ -182,7 +182,7 @@ public class GetBoxPopup : Popup
 
          int randomNum = Random.Range(boxRewardObject.min, boxRewardObject.max + 1);
          
-         if (boxRewardObject.kind == (int) BoxRewardObject.RewardKind.GOLD)
+         if (boxRewardObject.kind == 2)
          {
             currRewardGoldNum = randomNum;
          }

@@ -8,7 +8,7 @@ public static class GlobalUtil
     /// <summary>
     /// Covers 1 to 10 only; any other value returns an empty string.
     /// </summary>
-    public static string GetCNByNum(int num)
+    public static string GetCNByNum(this int num)
     {
         string cnNums="";
         if (num == 1)
@@ -84,7 +84,7 @@ public static class GlobalUtil
     /// 添加渐隐动画
     /// </summary>
     /// <param name="trans"></param>
-    public static Tweener AddFadeAnim(Image trans)
+    public static Tweener AddFadeAnim(this Image trans)
     {
         // Restart loops jump back to full alpha each time instead of fading back in; the loop
         // never ends on its own.

@@ -224,7 +224,7 @@ public class LoginSceneManager : BaseScene
 
         // Sends the login here only once config has loaded and no login has been started or
         // completed.
-        if (SceneDataManager.Instance.isConfigLoadOver && SceneDataManager.Instance.loginState == LoginState.UnLogin)
+        if (SceneDataManager.Instance.isConfigLoadOver && SceneDataManager.Instance.loginState == LoginState.NoLogin)
         {
             SceneDataManager.Instance.VisitLogin();
         }

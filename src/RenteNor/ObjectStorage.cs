@@ -180,14 +180,14 @@ namespace RenteNor
                 }
                 catch (Exception e)
                 {
-                    Debug.LogWarningFormat("Fail to parse json for key:{0}",key);
-                    Debug.LogWarning(e);
+                    UnityEngine.Debug.LogWarningFormat("Fail to parse json for key:{0}",key);
+                    UnityEngine.Debug.LogWarning(e);
                     return default(T);
                 }                
             }
             else
             {
-                Debug.LogFormat("Key:{0} not found", key);
+                UnityEngine.Debug.LogFormat("Key:{0} not found", key);
                 return default(T);
             }
         }
@@ -226,14 +226,14 @@ namespace RenteNor
                 }
                 catch (Exception e)
                 {
-                    Debug.LogWarningFormat("Fail to parse json for key:{0}", key);
-                    Debug.LogWarning(e);
+                    UnityEngine.Debug.LogWarningFormat("Fail to parse json for key:{0}", key);
+                    UnityEngine.Debug.LogWarning(e);
                     return false;
                 }
             }
             else
             {
-                Debug.LogFormat("Key:{0} not found", key);
+                UnityEngine.Debug.LogFormat("Key:{0} not found", key);
                 return false;
             }
         }
@@ -296,7 +296,7 @@ namespace RenteNor
             if (Directory.Exists(fullParentDir))
             {
                 //删除目录，并重新生成一个目录，防止此类的初始属性有问题
-                Debug.Log("Remove all object in " + fullParentDir);
+                UnityEngine.Debug.Log("Remove all object in " + fullParentDir);
                 // The whole folder is deleted recursively and then recreated, so isInitDir stays
                 // valid and later saves still find the directory.
                 Directory.Delete(fullParentDir, true);

@@ -12,7 +12,7 @@ namespace NewLogic.eval
     {
         private static Regex rx = new Regex(@"\b(?<word>\w+)\s+(\k<word>)\b",
                          RegexOptions.Compiled | RegexOptions.IgnoreCase);
-        public static bool EvalExpression(string expression, Dictionary<String, Object> values)
+        public static bool EvalExpression(string expression, Dictionary<String, object> values)
         {
             // C-style operators are rewritten into the DataTable expression keywords And, Or and
             // Not.

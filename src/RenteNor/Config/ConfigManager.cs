@@ -7,6 +7,7 @@ using RenteNor.Utils;
 
 namespace RenteNor.Config
 {
+    using Debug = UnityEngine.Debug;
     public class ConfigManager<T> where T:IGameConfig,new()
     {
         public event Action<T> OnConfigLoadedEvent;

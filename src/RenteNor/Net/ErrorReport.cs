@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace RenteNor.Net
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Catches Error and Exception logs, stamps them with app and device identifiers and posts each
     /// distinct one at most once per session.

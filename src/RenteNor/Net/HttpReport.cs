@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace RenteNor.Net
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Base for reporters. Subclasses read severUrl and timeOut when they post.
     /// </summary>

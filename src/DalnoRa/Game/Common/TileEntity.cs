@@ -1,0 +1,12 @@
+// The game's own board-tile base class, missing from the sources (used only by the unreached board code).
+using UnityEngine;
+
+namespace DalnoRa.Game.Common
+{
+    /// <summary>
+    /// Base of everything that sits on a board tile: blocks, blockers and boosters.
+    /// </summary>
+    public class TileEntity : MonoBehaviour
+    {
+    }
+}

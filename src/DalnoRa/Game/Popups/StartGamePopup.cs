@@ -1,0 +1,32 @@
+// The game's own level-start popup, missing from the sources; written from its callers.
+using DalnoRa.Core;
+using DalnoRa.Game.Common;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DalnoRa.Game.Popups
+{
+    /// <summary>
+    /// Shows the level about to be played. Faker levels lie past the last level file.
+    /// </summary>
+    public class StartGamePopup : Popup
+    {
+        [SerializeField]
+        private Text levelText;
+
+        public int numLevel;
+        public bool isFaker;
+
+        /// <summary>
+        /// Shows the level number and remembers the choice, also in PuzzleMatchManager for the
+        /// win and lose tracking.
+        /// </summary>
+        public void LoadLevelData(int level, bool isFaker = false)
+        {
+            numLevel = level;
+            this.isFaker = isFaker;
+            levelText.text = level.ToString();
+            PuzzleMatchManager.Instance.lastSelectedFakerLevel = level;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// The game's own game config interface (missing from the sources).
+namespace RenteNor.Config
+{
+    public interface IGameConfig
+    {
+        string getUserLabel();
+        int getLabelRatio();
+        int getAdLoadInterval();
+        bool shouldPreloadAdBeforeShow();
+        bool shouldPreloadAdAfterClose();
+        bool shouldPreLoadBeforeCheck();
+        bool shouldOpenErrorReport();
+        bool shouldOpenDataTracker();
+        bool shouldOpenDataTrackerBase();
+    }
+}

@@ -1,0 +1,7 @@
+// The game's own marker interface for managers (missing from the sources).
+namespace RenteNor.Singleton
+{
+    public interface IManager
+    {
+    }
+}

@@ -1,0 +1,24 @@
+// The game's own ad SDK adapter interface (missing from the sources).
+using RenteNor.Config;
+
+namespace RenteNor.ad
+{
+    public interface IAdAdapter
+    {
+        void init(string appID, string appKey, AdConfig config);
+        void preloadRewardVideoAd(bool vertical, AdLoadListener listener);
+        void preloadInterstitialAd(int width, int height, bool vertical, AdLoadListener listener);
+        void loadBannerAd();
+        void showBannerAd(int width, int height, bool showAtTop, AdShowListener listener);
+        void hideBanner();
+        void showInterstitialAd(AdShowListener listener, string position);
+        void showRewardVideo(AdShowListener listener, string position);
+        bool canShowAd(string codeID);
+        bool canShowRewardAd();
+        bool canShowInterstitialAd();
+        void showNative(float left, float top, float width, float height, string position);
+        void hideNative();
+        AdConfig getConfig();
+        void ErrorReport();
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's uGUI ScrollRect, layout groups and CanvasScaler, kept as data (engine not available here).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        // Serialized as in Unity, so a scene or prefab fills it.
+        [SerializeField]
+        RectTransform m_Content;
+
+        public RectTransform content
+        {
+            get { return m_Content; }
+            set { m_Content = value; }
+        }
+
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
+    }
+
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
+        public Vector2 spacing { get; set; }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public float matchWidthOrHeight { get; set; }
+    }
+}
