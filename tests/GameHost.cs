@@ -1,20 +1,25 @@
 // Shared start for the tests: the server stand-in, the example's scene table, a fresh boot and frames.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public static class GameHost
 {
-    static GameServerStandIn.GameServer server;
+    public static GameServerStandIn.GameServer server;
 
-    /// <summary>Starts the server once, then boots a fresh game: no objects, no saved prefs, LoginScene loaded.</summary>
-    public static void Boot()
+    /// <summary>Starts the server once, then boots a fresh game: no objects, the game's statics as at a new
+    /// start, LoginScene loaded. Saved prefs are kept unless fresh is set.</summary>
+    public static void Boot(bool fresh = true, string deviceId = null)
     {
         if (server == null)
         {
@@ -22,11 +27,32 @@ public static class GameHost
             server.Start();
         }
         PlayerLoop.Reset();
-        Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "puzzle-test-" + Guid.NewGuid().ToString("N")));
-        PlayerPrefs.DeleteAll();
+        ResetStatics();
+        if (fresh)
+        {
+            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "puzzle-test-" + Guid.NewGuid().ToString("N")));
+            PlayerPrefs.DeleteAll();
+        }
+        if (deviceId != null) PlayerPrefs.SetString(RenteNor.Utils.GameUtils.CommonUtils_UDID, deviceId);
         SceneManager.ClearBuildScenes();
         Program.AddScenes();
         SceneManager.LoadScene(0);
+    }
+
+    /// <summary>Boots as that device, ticks the agreement, taps quickLogin and waits for the hub.</summary>
+    public static void Login(string deviceId, bool fresh = true)
+    {
+        Boot(fresh, deviceId);
+        Assert.True(RunUntil(() => Program.Find<Button>("quickLogin") != null && SceneDataManager.Instance.isConfigLoadOver), "login screen");
+        Program.Find<Toggle>("agreeToggle").isOn = true;
+        Assert.Equal("tapped quickLogin", Tap("quickLogin"));
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene"
+            && SceneDataManager.Instance.loginState == LoginState.HaveLogin && MainPage() != null), "hub after login");
+    }
+
+    public static MainPage MainPage()
+    {
+        return UnityEngine.Object.FindObjectOfType<MainPage>();
     }
 
     /// <summary>Runs frames, sleeping a little between them so HTTP replies arrive, until done() holds.</summary>
@@ -37,13 +63,49 @@ public static class GameHost
         {
             PlayerLoop.Tick(1f / 30);
             if (done()) return true;
-            Thread.Sleep(10);
+            Thread.Sleep(5);
         }
         return false;
+    }
+
+    /// <summary>Runs frames for the given seconds of game time.</summary>
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 1f / 30)
+        {
+            PlayerLoop.Tick(1f / 30);
+        }
     }
 
     public static string Tap(string name)
     {
         return Program.Command(name);
+    }
+
+    /// <summary>The text of the active Text object of that name (or "parent/name"), or null.</summary>
+    public static string Text(string name)
+    {
+        return Program.Find<Text>(name)?.text;
+    }
+
+    /// <summary>The game's statics as a new process has them: cleared, then their initializers run again.</summary>
+    static void ResetStatics()
+    {
+        var types = new HashSet<Type> { typeof(RenteNor.Config.ConfigManager<PuzzleConfig>) };
+        foreach (var t in typeof(SceneDataManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            for (var b = t; b != null && b.Assembly == t.Assembly; b = b.BaseType)
+            {
+                types.Add(b);
+            }
+        }
+        foreach (var t in types)
+        {
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+            }
+            t.TypeInitializer?.Invoke(null, null);
+        }
     }
 }
