@@ -56,9 +56,9 @@ public static class Program
         SceneManager.AddBuildScene("LoginScene",
             "LoginSceneManager", "GameConfigManager", "SceneDataManager\nrankNumImg = 3\nwxIconList = 8",
             "PuzzleNetManager\nServerDatas = 2", "TipsManager", "RewardManager\ndaoJuSpirte = 4",
-            "PuzzleTransition\nchangeIconList = 3");
+            "name = TransitionCanvas\nPuzzleTransition\nchangeIconList = 3\nloading2: CanvasGroup");
         SceneManager.AddBuildScene("LevelScene",
-            "DalnoRa.Game.Scenes.LevelScene", "PageManager", "MainPage", "RankPage",
+            "DalnoRa.Game.Scenes.LevelScene\nCanvas", "Camera", "PageManager", "MainPage", "RankPage",
             "FriendPage\npageList = 4" + Rows("BeiLvTableList/row", "TravelExplainTableItem", 5),
             "RedEnvelopeManager\ngetAD/Icon:\ncashTips/cashTipsBox:", "PaoMaDengManager");
         SceneManager.AddBuildScene("HomeScene", "DalnoRa.Game.Scenes.HomeScene");
@@ -88,7 +88,7 @@ public static class Program
             Button button = Find<Button>(line);
             if (button != null)
             {
-                if (!button.interactable) return line + ": not interactable";
+                if (!button.interactable || !button.enabled) return line + ": not interactable";
                 button.onClick.Invoke();
                 return "tapped " + line;
             }

@@ -48,7 +48,7 @@ public class ChangeNamePopUp : Popup {
 
     public void Handle(GCChangeName gcChangeName) {
         if (gcChangeName.result) {
-            SceneDataManager.Instance.loginData.SetNickName(tempName);
+            SceneDataManager.Instance.loginData.SetNickName(tempName.Replace(" ", ""));
 
             SceneDataManager.Instance.loginData.user.lastChangeNameTime = gcChangeName.lastChangeNameTime;
             

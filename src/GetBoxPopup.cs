@@ -111,8 +111,8 @@ public class GetBoxPopup : Popup
             {
                openBtn.transform.parent.gameObject.SetActive(true);
                currButtonState = ButtonState.Get;
-               openBtnTile.enabled = true;
-               getBtnTile.enabled = false;
+               openBtnTile.enabled = false;
+               getBtnTile.enabled = true;
                
             });
          });

@@ -105,15 +105,14 @@ public static class GlobalUtil
 
     private static void ToBig(Transform trans)
     {
-        // The second argument is the duration, so each half-breath lasts 0.98 s, not speedBreath.
-        trans.DOScale(maxBreath, minBreath).OnComplete(() => {
+        trans.DOScale(maxBreath, speedBreath).OnComplete(() => {
             ToSmall(trans);
         });
     }
 
     private static void ToSmall(Transform trans)
     {
-        trans.DOScale(minBreath, minBreath).OnComplete(() => ToBig(trans));
+        trans.DOScale(minBreath, speedBreath).OnComplete(() => ToBig(trans));
     }
     
     #region 红包

@@ -128,13 +128,14 @@ public class MainPage : MonoBehaviour,IPage
                             SceneDataManager.Instance.loginData.SetCurrMoney(onlineReward.sumCash);
                             SceneDataManager.Instance.loginData.SetCurrGold(onlineReward.currentGold);
 
+                            // Taken before the event, which moves onelineRewardObject to the next level.
+                            var claimed = onelineRewardObject.GetRewardData()[0];
                             EventManager.Instance.InvokeEventType(EventManager.EventType.OnlineReward);
 
                             LevelScene.Instance.OpenPopup<GetRewardPopup>("Popups/GetRewardPopup", (popup) =>
                             {
-                                // The reward shown comes from whichever template
-                                // onelineRewardObject held when this callback runs.
-                                popup.ShowOnlineReward(onelineRewardObject.GetRewardData()[0]);
+                                // The popup shows the reward of the level just claimed.
+                                popup.ShowOnlineReward(claimed);
                             });
                         }
                         else

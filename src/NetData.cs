@@ -345,10 +345,6 @@ public class NewsEntity : BaseEntity
     public String title;
     public String content;
     public bool isShow;
-    /// <summary>
-    /// This createTime hides BaseEntity.createTime, so JSON fills the field of the declared type.
-    /// </summary>
-    public long createTime;
 }
 
 /// <summary>

@@ -234,11 +234,11 @@ public class NewGetCashPopup : Popup
             return;
         }
 
-        // The server id is the list index; for players who have cashed out before the 0.3 slot is
-        // absent, so one is added to map back to table rows, e.g. index 0 becomes id 1.
+        // The server id is the list index; whenever the 0.3 slot is absent, one is added to map
+        // back to table rows, e.g. index 0 becomes id 1.
         int id = currChose.id;
 
-        if (SceneDataManager.Instance.loginData.user.cashCount > 0)
+        if (cashNumList[0] != 0.3f)
         {
             id = currChose.id + 1;
         }

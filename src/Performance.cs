@@ -13,7 +13,7 @@ public class Performance : MonoBehaviour
 {
     private readonly List<UnityArmatureComponent> unityArmatures = new List<UnityArmatureComponent>();
 
-    private string[] names = new []{ "idea","hit",};
+    private string[] names = new []{ "idle","hit",};
     private float curTimeScale = 1;
     private static readonly string[] SKINS = new string[] { "skin_a", "skin_b", "skin_c" };
 
@@ -41,11 +41,11 @@ public class Performance : MonoBehaviour
     private void BuildArmatureComponent() {
 
         // Skeleton data is loaded at scale 0.01 and the atlas at 1.0.
-        siknBoneData=  UnityFactory.factory.LoadDragonBonesData("l1_a_ske", "Animation/l1_a/l1_a_ske", 0.01f);
-        siknTextureData = UnityFactory.factory.LoadTextureAtlasData("l1_a_tex", "Animation/l1_a/l1_a_tex", 1.0f, false);
+        siknBoneData=  UnityFactory.factory.LoadDragonBonesData("Animation/l1_a/l1_a_ske", "l1_a_ske", 0.01f);
+        siknTextureData = UnityFactory.factory.LoadTextureAtlasData("Animation/l1_a/l1_a_tex", "l1_a_tex", 1.0f, false);
         
-        siknBoneData2=  UnityFactory.factory.LoadDragonBonesData("l1_a_ske", "Animation/l1_a/l1_a_ske", 0.01f);
-        siknTextureData2 = UnityFactory.factory.LoadTextureAtlasData("l1_a_tex", "Animation/l1_a/l1_a_tex", 1.0f, false);
+        siknBoneData2=  UnityFactory.factory.LoadDragonBonesData("Animation/l1_a/l1_a_ske", "l1_a_ske", 0.01f);
+        siknTextureData2 = UnityFactory.factory.LoadTextureAtlasData("Animation/l1_a/l1_a_tex", "l1_a_tex", 1.0f, false);
 
         // Built from the second data set and parented here, but not added to unityArmatures, so
         // key input never affects it.
@@ -81,7 +81,7 @@ public class Performance : MonoBehaviour
         
         
         // Loops forever between normal colour and half grey, taking 1 s each way (Yoyo).
-        siknTextureData.uiTexture.DOColor(new Color(0.5f, 0.5f, 0.5f, 1), 1).SetLoops(-1,LoopType.Yoyo);
+        siknTextureData.texture.DOColor(new Color(0.5f, 0.5f, 0.5f, 1), 1).SetLoops(-1,LoopType.Yoyo);
         unityArmatures.Add(unityArmatureComponent);
     }
 

@@ -238,8 +238,6 @@ public class RedEnvelopeManager : MonoBehaviour
                 // and only if a GameScene instance exists.
                 if (PlayerPrefs.GetInt(DateTime.Today.ToString() + "isIndulge", 0) == 0)
                 {
-                    var tempScene = GameObject.Find("GameScene").GetComponent<DalnoRa.Game.Scenes.GameScene>();
-
                     if (DalnoRa.Game.Scenes.GameScene.Instance != null)
                     {
                         DalnoRa.Game.Scenes.GameScene.Instance.OpenTipsWindow("健康提示", "[健康系统]您今日的游戏时长已经很长了，根据健康系统规则，您将在今天接下来的时间内游戏收益减少，请您注意游戏，合理安排游戏时间。(收益将在明日恢复)");

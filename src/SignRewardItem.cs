@@ -85,6 +85,7 @@ public class SignRewardItem : MonoBehaviour {
                 if(_rewardType == RewardType.normal)
                     canGetParticle.gameObject.SetActive(true);
                 todayBg.gameObject.SetActive(true);
+                fadeAnim.Play();
                 break;
             case RewardState.haveGet:
                 haveGetBg.gameObject.SetActive(true);

@@ -26,8 +26,15 @@ public static class GameHost
             server = new GameServerStandIn.GameServer(Program.Port());
             server.Start();
         }
+        // As when the app quits, no reply comes back to what the teardown sends: nothing is sent during Reset.
+        var net = UnityEngine.Object.FindObjectOfType<PuzzleNetManager>();
+        if (net != null) net.isInit = false;
+        Thread.Sleep(100);
         PlayerLoop.Reset();
         ResetStatics();
+        // Replies still in flight from the last game look the dispatcher up on worker threads; made here first,
+        // they find it cached instead of searching the objects while the new scene is built.
+        _ = RenteNor.Singleton.SingletonMonoBehaviour<RenteNor.Thread.UnityMainThreadDispatcher>.Instance;
         if (fresh)
         {
             Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "puzzle-test-" + Guid.NewGuid().ToString("N")));
@@ -105,7 +112,13 @@ public static class GameHost
             {
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
             }
-            t.TypeInitializer?.Invoke(null, null);
+            if (t.TypeInitializer == null) continue;
+            // TypeInitializer.Invoke does not run an initializer that has already run; a call emitted to it does.
+            var init = new System.Reflection.Emit.DynamicMethod("init", null, Type.EmptyTypes, t, true);
+            var il = init.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            ((Action)init.CreateDelegate(typeof(Action)))();
         }
     }
 }

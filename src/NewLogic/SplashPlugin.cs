@@ -38,6 +38,7 @@ namespace NewLogic
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             obj.Call("showSplashAd", jo,splashID);
+            isHaveFirstshow = true;
         }
 
         private void setSplashParameter(bool enableSplash,string splashID)

@@ -25,6 +25,8 @@ namespace GameServerStandIn
         const int RecordRed = 1, RecordFriend = 2, RecordBox = 3, RecordWheel = 4, RecordSign = 5, RecordOnline = 6, RecordCash = 7;
 
         public readonly List<UserRecord> Users = new List<UserRecord>();
+        /// <summary>When set, served at /config instead of the shipped GameConfig.json.</summary>
+        public string configJson;
         readonly int port;
         readonly object sync = new object();
         readonly Random random = new Random();
@@ -146,7 +148,8 @@ namespace GameServerStandIn
             if (path == "/config")
             {
                 string file = Path.Combine(ResDir, "Configs", "GameConfig", "GameConfig.json");
-                if (File.Exists(file)) bytes = File.ReadAllBytes(file);
+                if (configJson != null) bytes = Encoding.UTF8.GetBytes(configJson);
+                else if (File.Exists(file)) bytes = File.ReadAllBytes(file);
             }
             else if (path.StartsWith("/avatar/") && path.EndsWith(".png"))
             {

@@ -1,4 +1,4 @@
-// Stand-in for the WeChat SDK's WeChatComponent (sign-in and share service); WeChat is taken as installed.
+// Stand-in for the WeChat SDK's WeChatComponent (sign-in and share service); WeChat is taken as installed unless a test says not.
 using System;
 using UnityEngine;
 
@@ -11,10 +11,12 @@ public class WeChatComponent
 
     public int shareCount;
     public int lastShareScene = -1;
+    // Set by tests: false answers as a device without WeChat.
+    public bool installed = true;
 
     public bool IsWechatInstalled()
     {
-        return true;
+        return installed;
     }
 
     // Answers with a fresh auth code, or the refusal text when refuseNext is set.

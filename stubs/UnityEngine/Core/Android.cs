@@ -1,26 +1,45 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject/Class/Proxy): no Java VM here, calls answer default values.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        // Added for the host: every call made, as "class.method(args)", since nothing else shows them.
+        public static readonly List<string> calls = new List<string>();
+        readonly string className;
 
-        public void Call(string methodName, params object[] args) { }
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
-        public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
+        public void Call(string methodName, params object[] args) { Record(methodName, args); }
 
-        public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
+        public T Call<T>(string methodName, params object[] args) { return Record<T>(methodName, args); }
+
+        public T CallStatic<T>(string methodName, params object[] args) { return Record<T>(methodName, args); }
 
         public T GetStatic<T>(string fieldName) { return Default<T>(); }
 
         public void Dispose() { }
 
-        // Java objects come back as inert objects so call chains go on; everything else is default.
-        static T Default<T>()
+        public override string ToString() { return className; }
+
+        T Record<T>(string methodName, object[] args)
         {
-            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T);
+            Record(methodName, args);
+            return Default<T>();
+        }
+
+        void Record(string methodName, object[] args)
+        {
+            lock (calls) calls.Add(className + "." + methodName + "(" + string.Join(",", args) + ")");
+        }
+
+        // Java objects come back as inert objects of the same class (as getInstance gives) so call chains go on;
+        // everything else is default.
+        T Default<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className) : default(T);
         }
     }
 

@@ -22,7 +22,8 @@ namespace UnityEngine
         public static string version => "1.0.0";
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        // Settable for the host (Unity's is read-only), to play the device going offline.
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedURL { get; private set; }
 
         public static string persistentDataPath
@@ -65,7 +66,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void ResetState() { logMessageReceived = null; }
+        internal static void ResetState() { logMessageReceived = null; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
     }
 
     public enum LogType
@@ -134,10 +135,15 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive) { return minInclusive + value * (maxInclusive - minInclusive); }
     }
 
-    // No keyboard here.
+    // No keyboard here; the host's added PressKey makes a key read as pressed during the next frame only.
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        static KeyCode pressed;
+        static int pressedFrame = -1;
+
+        public static void PressKey(KeyCode key) { pressed = key; pressedFrame = Time.frameCount + 1; }
+
+        public static bool GetKeyDown(KeyCode key) { return key == pressed && Time.frameCount == pressedFrame; }
     }
 
     public enum KeyCode

@@ -24,7 +24,7 @@ namespace UnityEngine
         static bool dirLoaded;
 
         // Lines: a component type of the root; `field = N`; `path/to/child: Type, Type` (a child object, its first
-        // segment searched among the filled descendants).
+        // segment searched among the filled descendants); `name = X` names a scene root (else its first type's name).
         static (List<Type>, Dictionary<string, int>, List<(string, List<Type>)>) Parse(string manifest)
         {
             var comps = new List<Type>();
@@ -33,7 +33,7 @@ namespace UnityEngine
             foreach (var raw in manifest.Split('\n'))
             {
                 var line = raw.Trim();
-                if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+                if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//") || line.StartsWith("name =")) continue;
                 int eq = line.IndexOf('='), colon = line.IndexOf(':');
                 if (eq > 0) counts[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim());
                 else if (colon > 0) children.Add((line.Substring(0, colon).Trim(), line.Substring(colon + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Select(ComponentType).ToList()));
@@ -78,7 +78,8 @@ namespace UnityEngine
             {
                 var (comps, counts, children) = Parse(m);
                 childLines.Add(children);
-                var go = new GameObject(name ?? (comps.Count > 0 ? comps[0].Name : "GameObject"), true, false);
+                string named = m.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("name ="))?.Substring(6).Trim();
+                var go = new GameObject(name ?? named ?? (comps.Count > 0 ? comps[0].Name : "GameObject"), true, false);
                 AddAll(go, comps);
                 ctx.roots.Add(go);
                 ctx.counts[go] = counts;

@@ -81,10 +81,11 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (var go in GameObject.all.Where(g => g.activeInHierarchy))
+            // A snapshot: the game's worker threads may look here while the frame thread builds a scene.
+            foreach (var go in GameObject.all.ToArray().Where(g => g != null && g.activeInHierarchy))
             {
                 if (type.IsInstanceOfType(go)) found.Add(go);
-                found.AddRange(go.components.Where(type.IsInstanceOfType));
+                found.AddRange(go.components.ToArray().Where(type.IsInstanceOfType));
             }
             return found.ToArray();
         }

@@ -25,7 +25,8 @@ namespace UnityEngine
             SceneManager.Frame();
             foreach (var b in Live().Where(b => !b.started))
             {
-                if (!b.onState) continue;
+                // Like Unity, no Start for an object already marked for destruction (e.g. in its Awake).
+                if (!b.onState || pendingDestroy.Contains(b) || pendingDestroy.Contains(b.gameObject)) continue;
                 b.started = true;
                 if (Send(b, "Start") is IEnumerator e && b is MonoBehaviour mb) StartRoutine(mb, e, null);
             }

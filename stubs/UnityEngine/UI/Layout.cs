@@ -25,6 +25,17 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
+
+        Vector2 prevPosition;
+
+        // As Unity's, a content move is reported once, in the frame's LateUpdate (no layout here: the
+        // normalized position is not computed).
+        protected virtual void LateUpdate()
+        {
+            if (m_Content == null || m_Content.anchoredPosition == prevPosition) return;
+            prevPosition = m_Content.anchoredPosition;
+            onValueChanged.Invoke(Vector2.zero);
+        }
     }
 
     public abstract class LayoutGroup : UIBehaviour

@@ -94,14 +94,15 @@ namespace DalnoRa.Game.Scenes
         }
 
         /// <summary>
-        /// Handlers are registered first, then money, avatar and wheel badge are drawn once, so the
-        /// screen is filled before any event arrives.
+        /// Handlers are registered first, then audit state, money, avatar and wheel badge are applied
+        /// once, so the screen is filled before any event arrives.
         /// </summary>
         void Start()
         {
             EventManager.Instance.AddEvent(EventManager.EventType.TotalMoney, RefreshMoney);
             EventManager.Instance.AddEvent(EventManager.EventType.WXUserInfo, UpdateWXUserInfo);
             EventManager.Instance.AddEvent(EventManager.EventType.InAudit, RefreshIsAuditPage);
+            RefreshIsAuditPage();
             UpdateHeadIcon();
             RefreshMoney();
             BackgroundMusic.instance.SwitchMusic("Bgm_LevelScene2");
@@ -151,8 +152,8 @@ namespace DalnoRa.Game.Scenes
             SoundManager.instance.PlayButtonSound();
             DataTrackingManager.Instance.trackEvent("UIClick_levelScene_OpenWheelBtn", new Dictionary<string, string>()
             {
-                ["UIClick_levelScene_OpenWheelBtn"] = SceneDataManager.Instance.loginData.GetCurrMoney().ToString(),
-                ["UIClick_levelScene_OpenWheelBtn"] = SceneDataManager.Instance.loginData.user.totalAdCount.ToString(),
+                ["UIClick_levelScene_OpenWheelBtn_PlayerMoney"] = SceneDataManager.Instance.loginData.GetCurrMoney().ToString(),
+                ["UIClick_levelScene_OpenWheelBtn_PlayerADCount"] = SceneDataManager.Instance.loginData.user.totalAdCount.ToString(),
             });
             OpenPopup<WheelPopUp>("Popups/WheelPopUp", (popup) =>
             {

@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using AnyThinkAds.Api;
+using RenteNor;
+using RenteNor.Android;
+using RenteNor.Config;
+using RenteNor.ad;
+using RenteNor.i18n;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ServiceTests
+{
+    static PuzzleConfig Config()
+    {
+        return ConfigManager<PuzzleConfig>.Instance.GetConfig();
+    }
+
+    static int Calls(string call)
+    {
+        lock (AndroidJavaObject.calls) return AndroidJavaObject.calls.Count(c => c.Contains(call));
+    }
+
+    [Fact]
+    public void RewardVideoPaysAndCountsOnServer_NotReadyTips()
+    {
+        GameHost.Login("svc-reward");
+        bool paid = false;
+        PuzzleADManager.Instance.ShowRewardVideo("svc", () => paid = true);
+        Assert.True(GameHost.RunUntil(() => paid && SceneDataManager.Instance.loginData.user.totalAdCount == 1), "reward and /count/ad");
+        Assert.Equal(1, GameHost.server.FindUser(u => u.deviceId == "svc-reward").totalAdCount);
+
+        // Asked again at once: the watched ad is used up, so the tip, and a new load starts.
+        paid = false;
+        PuzzleADManager.Instance.ShowRewardVideo("svc", () => paid = true);
+        Assert.Equal("视频还没准备好，请稍后再试", GameHost.Text("_tips"));
+        // Rewarded video switched off while offline: the network tip until the fifth failure in a row.
+        Config().adConfigs[0].enableReward = false;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        for (int i = 2; i <= 5; i++)
+        {
+            GameHost.Run(1.5f);
+            PuzzleADManager.Instance.ShowRewardVideo("svc", () => paid = true);
+            Assert.Equal(i < 5 ? "连接失败，请检查您的网络" : "视频还没准备好，请尝试重启游戏", GameHost.Text("_tips"));
+        }
+        GameHost.Run(1);
+        Assert.False(paid);
+    }
+
+    [Fact]
+    public void SplashOncePerLaunch_BannerNativeAndReturnAds()
+    {
+        lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
+        GameHost.Login("svc-ads");
+        // First launch: no stored splash choice yet, so only the loaded config shows it.
+        Assert.Equal(1, Calls("SplashAdPlugin.showSplashAd(com.unity3d.player.UnityPlayer,splash-local-1)"));
+        Assert.Equal(1, Calls("TopOnNativePlugin.initSDK(com.unity3d.player.UnityPlayer,app-local-1,key-local-1,native-local-1)"));
+        ATRect banner = ATBannerAd.Instance.shown["banner-local-1"];
+        Assert.Equal((81, 1777, 918, 143), (banner.x, banner.y, banner.width, banner.height));
+        AdManager.Instance.hideBanner();
+        Assert.False(ATBannerAd.Instance.shown.ContainsKey("banner-local-1"));
+
+        var rect = (RectTransform)new GameObject("adRect").transform;
+        rect.sizeDelta = new Vector2(600, 300);
+        rect.position = new Vector3(540, 960, 0);
+        TopOnNativePlugin.GetInstance().ShowNativeByRect(rect, 0, 0, "WinPop", null);
+        Assert.Equal(1, Calls("TopOnNativePlugin.showNative(240,810,600,300,WinPop,)"));
+
+        // Second launch: the splash stored by the first shows at start, and the config does not show it again.
+        lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
+        GameHost.Boot(false);
+        Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.isConfigLoadOver));
+        GameHost.Run(1);
+        Assert.Equal(1, Calls("showSplashAd"));
+
+        // Back in the foreground: the installed listener shows the splash again; the base listener the interstitial.
+        var logs = new List<string>();
+        Application.logMessageReceived += (c, s, t) => logs.Add(c);
+        ReenterAd.Instance.StateListener.onForeground();
+        new ApplicationStateListener().onForeground();
+        GameHost.Run(0.1f);
+        Assert.Equal(2, Calls("showSplashAd"));
+        Assert.Contains("Ad show:interstitial-local-1", logs);
+    }
+
+    [Fact]
+    public void TrackingPostsEventOnlyWhenConfigAllows()
+    {
+        GameHost.Login("svc-track");
+        using (var requests = new Requests())
+        {
+            GameHost.Tap("_rankMenuToggleItem/_toggle");
+            GameHost.Tap("_rankMenuToggleItem/_toggle");
+            Config().openDataTracker = true;
+            GameHost.Tap("_rankMenuToggleItem/_toggle");
+            Assert.True(GameHost.RunUntil(() => requests.Count("Event:") > 0, 5));
+            Assert.Equal(1, requests.Count("https://event-collector.example/event"));
+            Assert.Equal(1, requests.Count("Event:UIClick_level_rankMenu\nUIClick_level_rankMenu:"));
+        }
+    }
+
+    [Fact]
+    public void ErrorReportPostsEachNewErrorOnceWhenAllowed()
+    {
+        using (var requests = new Requests())
+        {
+            GameHost.Boot(true, "svc-error");
+            UnityEngine.Debug.LogError("before config");
+            Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.isConfigLoadOver));
+            UnityEngine.Debug.LogError("not allowed");
+            Config().openErrorReport = true;
+            for (int i = 0; i < 2; i++)
+            {
+                System.Threading.Thread.Sleep(150);
+                UnityEngine.Debug.LogError("svc boom");
+            }
+            System.Threading.Thread.Sleep(150);
+            UnityEngine.Debug.LogException(new InvalidOperationException("svc bad"));
+            Assert.True(GameHost.RunUntil(() => requests.Count("svc bad") > 0, 5));
+            Assert.Equal(1, requests.Count("https://crash-collector.example/MusicError ") - requests.Count("svc bad"));
+            Assert.Equal(1, requests.Count("ErrorCondition:svc boom\n"));
+            Assert.Equal(1, requests.Count("ErrorCondition:InvalidOperationException: svc bad\n"));
+            Assert.Equal(0, requests.Count("before config") + requests.Count("not allowed"));
+        }
+    }
+
+    [Fact]
+    public void TransitionOpensHomeOnce_StartGameNeedsPolicy()
+    {
+        GameHost.Login("svc-scene");
+        bool second = false;
+        lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
+        UnityEngine.Object.FindObjectOfType<DalnoRa.Game.Scenes.LevelScene>().OnBackButton();
+        PuzzleTransition.OpenScene("GameScene", 0, Color.black, () => second = true);
+        GameObject overlay = GameObject.Find("loading2");
+        Assert.True(overlay.activeInHierarchy);
+        Assert.True(GameObject.Find("changeIconList0") != null && GameObject.Find("changeIconList1") == null);
+        Assert.Equal(1, Calls("TopOnNativePlugin.hideNative()"));
+        Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && !overlay.activeInHierarchy, 5));
+        Assert.False(second);
+
+        PuzzleTransition.Instance.OpenPolicyUrl();
+        Assert.Equal("http://www.studio.example/privacy/paopao.html", Application.lastOpenedURL);
+        PuzzleTransition.Instance.StartGame();
+        Assert.Equal("请先同意隐私政策", GameHost.Text("_tips"));
+        Program.Find<Toggle>("confirmPoricy").isOn = true;
+        PuzzleTransition.Instance.StartGame();
+        Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene", 5));
+    }
+
+    [Fact]
+    public void LangTextTranslatesAndSizesForItsLanguage()
+    {
+        GameHost.Boot(true, "svc-lang");
+        var go = new GameObject("title");
+        go.SetActive(false);
+        var text = go.AddComponent<Text>();
+        var font = text.font = new Font();
+        text.text = "start_game";
+        go.AddComponent<LangText>().langConfigs = new[]
+        {
+            new LangTextConfig { langName = "en", fontSize = 20 },
+            new LangTextConfig { langName = "cn", bestFit = true, fontSize = 30, height = 80 },
+        };
+        go.SetActive(true);
+        Assert.Equal(("开始游戏", 30, true, 80f), (text.text, text.fontSize, text.resizeTextForBestFit, go.GetComponent<RectTransform>().sizeDelta.y));
+        Assert.Same(font, text.font);
+        Assert.Equal("no_such_key", Lang.Instance.translate("no_such_key"));
+    }
+
+    [Fact]
+    public void ZipUpdateDownloadsNewerTables_ReadsEncodedTable()
+    {
+        GameHost.Boot(true, "svc-zip");
+        Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.isConfigLoadOver));
+        string data = Path.Combine(Application.persistentDataPath, "Excels", "data");
+        bool done = false;
+        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
+        Assert.True(GameHost.RunUntil(() => done));
+        Assert.Equal("1.0.1", PlayerPrefs.GetString("ExcelVersion"));
+        Assert.Equal("PK", Encoding.ASCII.GetString(File.ReadAllBytes(data), 0, 2));
+
+        // Same version and a matching MD5: no download, the callback comes at once.
+        Config().excelMD5 = ZipUpdateManager.getFileHash(data);
+        done = false;
+        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
+        Assert.True(done);
+        // A damaged local archive fails the MD5 check and is downloaded again.
+        File.WriteAllText(data, "damaged");
+        done = false;
+        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
+        Assert.False(done);
+        Assert.True(GameHost.RunUntil(() => done));
+        Assert.Equal(Config().excelMD5, ZipUpdateManager.getFileHash(data));
+
+        byte[] table = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Excels", "SignReward.txt"));
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Excels", "SignReward.csv"), EncryptionManager.Conversion(table));
+        byte[] read = null;
+        ZipUpdateManager.Instance.GetExcelFile("SignReward", b => read = b);
+        Assert.True(GameHost.RunUntil(() => read != null));
+        Assert.Equal(table, read);
+    }
+
+    [Fact]
+    public void ObjectStorageSavesEncodedAndLoadsBack()
+    {
+        GameHost.Boot(true, "svc-store");
+        ObjectStorage.Default.Save(new GameData { numLevel = 7, isOpenMusic = false });
+        string file = Path.Combine(Application.persistentDataPath, "ObjectStorage", typeof(GameData).FullName);
+        Assert.DoesNotContain("numLevel", File.ReadAllText(file));
+        GameData loaded = new ObjectStorage("ObjectStorage").Load<GameData>();
+        Assert.Equal((7, false), (loaded.numLevel, loaded.isOpenMusic));
+
+        File.WriteAllText(file, "{\"numLevel\":8}");
+        Assert.Null(ObjectStorage.Default.Load<GameData>());
+        Assert.Null(ObjectStorage.Default.Load<GameData>("missing"));
+    }
+
+    /// <summary>The HTTP requests started while it lives (URL, then body), as .NET's HttpClient reports them.</summary>
+    sealed class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+    {
+        readonly List<string> sent = new List<string>();
+        readonly List<IDisposable> subscriptions = new List<IDisposable>();
+
+        public Requests()
+        {
+            subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+        }
+
+        public int Count(string part)
+        {
+            lock (sent) return sent.Count(s => s.Contains(part));
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener") lock (sent) subscriptions.Add(listener.Subscribe(this));
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key != "System.Net.Http.HttpRequestOut.Start") return;
+            var request = (HttpRequestMessage)e.Value.GetType().GetProperty("Request").GetValue(e.Value);
+            string body = request.Content == null ? "" : Encoding.UTF8.GetString(request.Content.ReadAsByteArrayAsync().Result);
+            lock (sent) sent.Add(request.RequestUri + " " + body);
+        }
+
+        public void OnError(Exception error) { }
+
+        public void OnCompleted() { }
+
+        public void Dispose()
+        {
+            lock (sent) subscriptions.ForEach(s => s.Dispose());
+        }
+    }
+}
