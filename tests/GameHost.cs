@@ -57,6 +57,15 @@ public static class GameHost
             && SceneDataManager.Instance.loginState == LoginState.HaveLogin && MainPage() != null), "hub after login");
     }
 
+    /// <summary>A server user made before its first login, already seen today so the daily reset keeps seeded values.</summary>
+    public static GameServerStandIn.UserRecord Seed(string deviceId)
+    {
+        if (server == null) Boot();
+        var u = server.CreateUser(deviceId);
+        u.lastDay = DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd");
+        return u;
+    }
+
     public static MainPage MainPage()
     {
         return UnityEngine.Object.FindObjectOfType<MainPage>();

@@ -8,13 +8,6 @@ using Xunit;
 
 public class ProfileTests
 {
-    /// <summary>The server's record for that device, made before its first login so the login brings it.</summary>
-    static GameServerStandIn.UserRecord Seed(string device)
-    {
-        if (GameHost.server == null) GameHost.Boot();
-        return GameHost.server.CreateUser(device);
-    }
-
     /// <summary>The text of the popup's own field of that name (filled fields sit in "field/fieldPanel").</summary>
     static string Field(string popup, string field)
     {
@@ -40,7 +33,7 @@ public class ProfileTests
     [Fact]
     public void PlayerInfoShowsProfileAndOpensEachPopup()
     {
-        var seed = Seed("pf-info");
+        var seed = GameHost.Seed("pf-info");
         seed.sumCash = 2.5;
         seed.icon = GameHost.server.Url + "/avatar/pf-info.png";
         GameHost.Login("pf-info");
@@ -66,7 +59,7 @@ public class ProfileTests
     [Fact]
     public void FirstWithdrawalWithoutNewcomerOptionTakesTheChosenAmount()
     {
-        var seed = Seed("pf-cash");
+        var seed = GameHost.Seed("pf-cash");
         seed.wxUserInfo = "{}";
         seed.trueName = true;
         seed.sumCash = 1.5;
@@ -94,7 +87,7 @@ public class ProfileTests
         string[] tips = { "请先绑定微信", "请先完成实名认证", "提现视频次数不足,当前为4次", "提现申请提交失败" };
         for (int i = 0; i < tips.Length; i++)
         {
-            var seed = Seed("pf-cashcheck" + i);
+            var seed = GameHost.Seed("pf-cashcheck" + i);
             seed.wxUserInfo = i >= 1 ? "{}" : null;
             seed.trueName = i >= 2;
             seed.totalAdCount = i == 2 ? 4 : 5;
@@ -113,7 +106,7 @@ public class ProfileTests
     [Fact]
     public void CashRecordListsNewestFirstWithTitlesSignsAndTimes()
     {
-        var seed = Seed("pf-record");
+        var seed = GameHost.Seed("pf-record");
         seed.records.Add(JObject.FromObject(new { userID = seed.id, createTime = 1700000000000, eventID = 2, param = 0.456, recordType = 5, extraInfo = "" }));
         seed.records.Add(JObject.FromObject(new { userID = seed.id, createTime = 1700000060000, eventID = 2, param = 1.0, recordType = 7, extraInfo = "" }));
         GameHost.Login("pf-record");
@@ -130,7 +123,7 @@ public class ProfileTests
     [Fact]
     public void RealNameNeedsWeChatAndANameAndShowsTheDonePage()
     {
-        Seed("pf-truename0");
+        GameHost.Seed("pf-truename0");
         GameHost.Login("pf-truename0");
         Tap("getCashButton");
         Tap("openTrueNamePageBtn");
@@ -138,7 +131,7 @@ public class ProfileTests
         Tap("OkBtn");
         Assert.Equal("请先到提现界面绑定微信", Tip());
 
-        var seed = Seed("pf-truename");
+        var seed = GameHost.Seed("pf-truename");
         seed.wxUserInfo = "{}";
         GameHost.Login("pf-truename");
         Tap("getCashButton");
@@ -160,7 +153,7 @@ public class ProfileTests
     [Fact]
     public void SettingsPageShowsAccountAndOpensPrivacyAndNickname()
     {
-        var seed = Seed("pf-settings");
+        var seed = GameHost.Seed("pf-settings");
         GameHost.Login("pf-settings");
         Tap("getCashButton");
         Tap("openSettingPageBtn");
@@ -177,7 +170,7 @@ public class ProfileTests
     [Fact]
     public void ChangeNameRefusesBlankStoresItWithoutSpacesThenWaitsTwoHours()
     {
-        var seed = Seed("pf-name");
+        var seed = GameHost.Seed("pf-name");
         GameHost.Login("pf-name");
         Tap("getCashButton");
         Tap("openSettingPageBtn");
@@ -203,7 +196,7 @@ public class ProfileTests
     [Fact]
     public void PrivacySendsOnlyTheChangedToggleOnClose()
     {
-        var seed = Seed("pf-privacy");
+        var seed = GameHost.Seed("pf-privacy");
         GameHost.Login("pf-privacy");
         Tap("getCashButton");
         Tap("openSettingPageBtn");
@@ -222,7 +215,7 @@ public class ProfileTests
     [Fact]
     public void ContactSaveIsEnabledOnlyOnAChangeAndKeepsWhatTheServerTakes()
     {
-        var seed = Seed("pf-contact");
+        var seed = GameHost.Seed("pf-contact");
         GameHost.Login("pf-contact");
         Tap("getCashButton");
         Tap("openSettingPageBtn");
@@ -246,7 +239,7 @@ public class ProfileTests
     [Fact]
     public void MessageCentreListsNewsNewestFirst()
     {
-        var seed = Seed("pf-news");
+        var seed = GameHost.Seed("pf-news");
         long later = (long)seed.news[0]["createTime"] + 60000;
         seed.news.Add(JObject.FromObject(new { userID = seed.id, title = "提现", content = "已到账", isShow = true, createTime = later }));
         GameHost.Login("pf-news");

@@ -10,15 +10,6 @@ using Xunit;
 
 public class RewardTests
 {
-    /// <summary>A server user made before login, already seen today so the daily reset keeps the seeded values.</summary>
-    static GameServerStandIn.UserRecord Seed(string deviceId)
-    {
-        if (GameHost.server == null) GameHost.Boot();
-        var u = GameHost.server.CreateUser(deviceId);
-        u.lastDay = DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd");
-        return u;
-    }
-
     static T Find<T>(string name) where T : Component
     {
         return Program.Find<T>(name);
@@ -86,7 +77,7 @@ public class RewardTests
     [Fact]
     public void SignInClaimsTodayAndDaySeven()
     {
-        var me = Seed("rw-15");
+        var me = GameHost.Seed("rw-15");
         me.signStates = new[] { 2, 2, 2, 2, 2, 1, 1 };
         GameHost.Login("rw-15");
         // The popup opens by itself on the first visit with a day to claim; today's tile pulses.
@@ -110,7 +101,7 @@ public class RewardTests
     [Fact]
     public void StarBoxOpensWithThreeRewardsThenShowsNextTarget()
     {
-        var me = Seed("rw-16");
+        var me = GameHost.Seed("rw-16");
         me.starNum = 25;
         GameHost.Login("rw-16");
         Assert.Equal("25/20", GameHost.Text("boxProgressText"));
@@ -136,7 +127,7 @@ public class RewardTests
     [Fact]
     public void OnlineRewardShowsClaimedRewardThenCountsDown()
     {
-        var me = Seed("rw-17");
+        var me = GameHost.Seed("rw-17");
         GameHost.Login("rw-17");
         // Level 1 needs 0 minutes: claimable at once.
         GameHost.Tap("onlineBtn");
@@ -154,7 +145,7 @@ public class RewardTests
     [Fact]
     public void WheelSpinsWithVideoOnAlternateSpinsUntilNoneLeft()
     {
-        var me = Seed("rw-18");
+        var me = GameHost.Seed("rw-18");
         me.surplusTurntableNum = 2;
         GameHost.Login("rw-18");
         Assert.True(Find<Image>("wheelRedTips").enabled);
@@ -183,7 +174,7 @@ public class RewardTests
     [Fact]
     public void RedEnvelopeOpensThroughVideoAndShowsAmountAlsoWhenIndulged()
     {
-        var me = Seed("rw-19");
+        var me = GameHost.Seed("rw-19");
         me.hasRedPacket = true;
         me.sumCash = 2;
         me.todayRedAdNum = 29;
@@ -247,7 +238,7 @@ public class RewardTests
     [Fact]
     public void VideoRewardPopupGivesGoldOnServerOrABooster()
     {
-        var me = Seed("rw-40");
+        var me = GameHost.Seed("rw-40");
         GameHost.Login("rw-40");
         LevelScene.Instance.OpenPopup<GetRewardPopup>("Popups/GetRewardPopup", p => p.OnShow());
         string text = GameHost.Text("GetRewardPopup(Clone)/amountText");
@@ -268,7 +259,7 @@ public class RewardTests
     [Fact]
     public void GoldEarnAndSpendFollowTheServerAndShowItsRefusal()
     {
-        var me = Seed("rw-39");
+        var me = GameHost.Seed("rw-39");
         GameHost.Login("rw-39");
         Data.AddGold(30);
         Assert.True(GameHost.RunUntil(() => Data.user.currentGold == 30));
