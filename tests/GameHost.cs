@@ -55,6 +55,9 @@ public static class GameHost
         Assert.Equal("tapped quickLogin", Tap("quickLogin"));
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene"
             && SceneDataManager.Instance.loginState == LoginState.HaveLogin && MainPage() != null), "hub after login");
+        // A toast shown while the hub came up (e.g. a request sent before the login reply) would swallow the next one.
+        var playing = typeof(TipsManager).GetField("_tipIsPlaying", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.True(RunUntil(() => !(bool)playing.GetValue(TipsManager.Instance)), "no toast showing");
     }
 
     /// <summary>A server user made before its first login, already seen today so the daily reset keeps seeded values.</summary>
