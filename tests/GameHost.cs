@@ -26,10 +26,11 @@ public static class GameHost
             server = new GameServerStandIn.GameServer(Program.Port());
             server.Start();
         }
-        // As when the app quits, no reply comes back to what the teardown sends: nothing is sent during Reset.
+        // As when the app quits, no reply comes back to what the teardown sends: nothing is sent during Reset,
+        // and replies still in flight land in the old game before it goes.
         var net = UnityEngine.Object.FindObjectOfType<PuzzleNetManager>();
         if (net != null) net.isInit = false;
-        Thread.Sleep(100);
+        Thread.Sleep(300);
         PlayerLoop.Reset();
         ResetStatics();
         // Replies still in flight from the last game look the dispatcher up on worker threads; made here first,
@@ -50,7 +51,9 @@ public static class GameHost
     public static void Login(string deviceId, bool fresh = true)
     {
         Boot(fresh, deviceId);
-        Assert.True(RunUntil(() => Program.Find<Button>("quickLogin") != null && SceneDataManager.Instance.isConfigLoadOver), "login screen");
+        // The guest login the game sends by itself at config load is answered before the tap, so the hub starts
+        // logged in.
+        Assert.True(RunUntil(() => Program.Find<Button>("quickLogin") != null && SceneDataManager.Instance.loginState == LoginState.HaveLogin), "login screen");
         Program.Find<Toggle>("agreeToggle").isOn = true;
         Assert.Equal("tapped quickLogin", Tap("quickLogin"));
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene"
