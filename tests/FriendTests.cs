@@ -78,6 +78,8 @@ public class FriendTests
         GameHost.Run(0.1f);
 
         GameHost.Tap("_friendMenuToggleItem/_toggle");
+        // The page's refresh brings the user as the server has it; it must not land after the inviter is written.
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("friendCountText") == "好友人数：0"), "friend page");
         GameHost.Tap("openInviteInfoBtn");
         GameHost.Run(0.1f);
         GameHost.Tap("MyInviteInfoPopUp(Clone)/_inviteCodeInputField " + inviter.inviteCode);

@@ -38,7 +38,9 @@ public static class GameHost
         _ = RenteNor.Singleton.SingletonMonoBehaviour<RenteNor.Thread.UnityMainThreadDispatcher>.Instance;
         if (fresh)
         {
-            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "puzzle-test-" + Guid.NewGuid().ToString("N")));
+            string data = Path.Combine(Path.GetTempPath(), "puzzle-test-" + Environment.ProcessId);
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            Application.SetPersistentDataPath(data);
             PlayerPrefs.DeleteAll();
         }
         if (deviceId != null) PlayerPrefs.SetString(RenteNor.Utils.GameUtils.CommonUtils_UDID, deviceId);
