@@ -4,9 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,7 +14,7 @@ public static class Program
 {
     public static void Main()
     {
-        new GameServerStandIn.GameServer(Port()).Start();
+        new GameServerStandIn.GameServer(ServerUrl()).Start();
         AddScenes();
         SceneManager.LoadScene(0);
         var lines = new ConcurrentQueue<string>();
@@ -42,12 +40,11 @@ public static class Program
         }
     }
 
-    /// <summary>The server port, read from the app settings' config URL.</summary>
-    public static int Port()
+    /// <summary>The server's address (scheme, host and port), read from the app settings' config URL.</summary>
+    public static string ServerUrl()
     {
-        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Configs", "AppConfig.json");
-        using var doc = JsonDocument.Parse(File.ReadAllText(path));
-        return new Uri(doc.RootElement.GetProperty("localizedConfig").GetProperty("configURL").GetString()).Port;
+        string configURL = RenteNor.BuildTools.Config.AppConfig.Instance.GetLocalizedConfig().configURL;
+        return new Uri(configURL).GetLeftPart(UriPartial.Authority);
     }
 
     /// <summary>Which root components each scene holds; build index 0 is LoginScene.</summary>

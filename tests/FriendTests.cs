@@ -11,10 +11,9 @@ public class FriendTests
     /// with a friend of its own), then logs the player in and waits for the friend cache.</summary>
     static UserRecord LoginWithFriends(string device)
     {
-        if (GameHost.server == null) GameHost.Boot();
-        UserRecord me = GameHost.server.CreateUser(device);
-        UserRecord a = GameHost.server.CreateUser(device + "-a"), b = GameHost.server.CreateUser(device + "-b");
-        UserRecord c = GameHost.server.CreateUser(device + "-c");
+        UserRecord me = GameHost.Seed(device);
+        UserRecord a = GameHost.Seed(device + "-a"), b = GameHost.Seed(device + "-b");
+        UserRecord c = GameHost.Seed(device + "-c");
         a.inviterId = b.inviterId = me.id;
         c.inviterId = a.id;
         a.invitedTime = b.invitedTime = c.invitedTime = 1700000000000;
@@ -57,7 +56,7 @@ public class FriendTests
     public void InviterCodeRefusedOrShownUnderEachSpelling()
     {
         GameHost.Login("fr-33");
-        UserRecord inviter = GameHost.server.CreateUser("fr-33-inviter");
+        UserRecord inviter = GameHost.Seed("fr-33-inviter");
         inviter.qq = "778899";
         inviter.weChat = "wx-inv";
         GameHost.Tap("getCashButton");
@@ -172,9 +171,8 @@ public class FriendTests
     [Fact]
     public void FriendEarningsPages()
     {
-        if (GameHost.server == null) GameHost.Boot();
-        UserRecord me = GameHost.server.CreateUser("fr-36");
-        UserRecord inviter = GameHost.server.CreateUser("fr-36-inviter");
+        UserRecord me = GameHost.Seed("fr-36");
+        UserRecord inviter = GameHost.Seed("fr-36-inviter");
         me.inviterId = inviter.id;
         inviter.friendTotalMoney = 8.5;
         me.friendMultiple = 1.2;
@@ -217,8 +215,7 @@ public class FriendTests
     [Fact]
     public void RankTabsAndCacheWhenNotLoggedIn()
     {
-        if (GameHost.server == null) GameHost.Boot();
-        UserRecord[] top = Enumerable.Range(1, 4).Select(i => GameHost.server.CreateUser("fr-37-" + i)).ToArray();
+        UserRecord[] top = Enumerable.Range(1, 4).Select(i => GameHost.Seed("fr-37-" + i)).ToArray();
         for (int i = 0; i < 4; i++)
         {
             top[i].starNum = 90000 - i;

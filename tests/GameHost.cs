@@ -23,7 +23,7 @@ public static class GameHost
     {
         if (server == null)
         {
-            server = new GameServerStandIn.GameServer(Program.Port());
+            server = new GameServerStandIn.GameServer(Program.ServerUrl());
             server.Start();
         }
         // As when the app quits, no reply comes back to what the teardown sends: nothing is sent during Reset,
@@ -72,6 +72,12 @@ public static class GameHost
         var u = server.CreateUser(deviceId);
         u.lastDay = DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd");
         return u;
+    }
+
+    /// <summary>How many calls the Android bridge has seen that contain the text.</summary>
+    public static int JavaCalls(string text)
+    {
+        lock (AndroidJavaObject.calls) return AndroidJavaObject.calls.Count(c => c.Contains(text));
     }
 
     public static MainPage MainPage()

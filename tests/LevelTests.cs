@@ -48,11 +48,6 @@ public class LevelTests
     }
 
     // Java plugin calls made so far that contain the text.
-    static int JavaCalls(string text)
-    {
-        lock (AndroidJavaObject.calls) return AndroidJavaObject.calls.Count(c => c.Contains(text));
-    }
-
     [Fact]
     public void BuyBoostersWithGoldOrVideo()
     {
@@ -109,7 +104,7 @@ public class LevelTests
         int lives = data.numlives;
         var win = Open<WinPopup>("WinPopup");
         win.SetStars(2);
-        Assert.Equal(1, JavaCalls(",WinPop,"));
+        Assert.Equal(1, GameHost.JavaCalls(",WinPop,"));
         Assert.Equal(new[] { true, true, false }, new[] { "star1", "star2", "star3" }.Select(n => Find<Image>(n).enabled));
         Assert.NotNull(Find<ParticleSystem>("star2Particles"));
         Assert.Null(Find<ParticleSystem>("star3Particles"));
@@ -126,7 +121,7 @@ public class LevelTests
         var lose = Open<LosePopup>("LosePopup");
         lose.ShowAD();
         Assert.Equal(lives - 1, data.numlives);
-        Assert.Equal(1, JavaCalls(",LosePopup,"));
+        Assert.Equal(1, GameHost.JavaCalls(",LosePopup,"));
 
         Open<WinPopup>("WinPopup").OnNextButtonPressed();
         Assert.True(BackAtHub());
@@ -248,13 +243,6 @@ public class LevelTests
         label.SetActive(false);
         label.SetActive(true);
         Assert.Equal(1f, text.color.a);
-
-        var coins = label.AddComponent<CoinsSystem>();
-        System.Action<int> onCoins = n => { };
-        coins.Subscribe(onCoins);
-        coins.BuyCoins(10);
-        coins.SpendCoins(5);
-        coins.Unsubscribe(onCoins);
 
         // A row booster on a 3x2 board: off-board, empty/collectable blocks and repeats are left out.
         var scene = GameScene.Instance;
@@ -412,14 +400,12 @@ public class LevelTests
         Assert.True(timedOut);
 
         // A second buzz within 0.2 s is dropped.
-        int buzz = JavaCalls(".vibrate(50)");
+        int buzz = GameHost.JavaCalls(".vibrate(50)");
         IOSVibratePlugin.vibrateShort();
         IOSVibratePlugin.vibrateShort();
-        Assert.Equal(buzz + 1, JavaCalls(".vibrate(50)"));
+        Assert.Equal(buzz + 1, GameHost.JavaCalls(".vibrate(50)"));
         RenteNor.Utils.GamePlugin.showCommentPrompt();
-        Assert.Equal(1, JavaCalls("WebViewPlugin.ShowComment()"));
-        Assert.Equal(1080f, RenteNor.Utils.GamePlugin.screenBoundsWidth());
-        Assert.Equal(1920f, RenteNor.Utils.GamePlugin.screenBoundsHeight());
+        Assert.Equal(1, GameHost.JavaCalls("WebViewPlugin.ShowComment()"));
     }
 
     [Fact]

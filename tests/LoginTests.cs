@@ -65,10 +65,12 @@ public class LoginTests
         return File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Excels", table + ".txt")).Skip(1).Count(l => l.Trim().Length > 1);
     }
 
-    // Job 4: unticked agreement tip, progress bar, LevelScene, token kept and reused at the next start.
+    // Job 4: unticked agreement tip, progress bar, LevelScene with the server's money, token kept and reused at
+    // the next start.
     [Fact]
     public void QuickLoginNeedsAgreementAndReusesToken()
     {
+        GameHost.Seed("login-4").sumCash = 1.5;
         GameHost.Boot(true, "login-4");
         WaitLoginScreen();
         Program.Find<Toggle>("agreeToggle").isOn = false;
@@ -83,6 +85,7 @@ public class LoginTests
         Assert.Matches("^[0-9]+%$", GameHost.Text("loginPorgressText"));
         Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene" && GameHost.MainPage() != null
             && SceneDataManager.Instance.loginState == LoginState.HaveLogin));
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("playerMoney") == "1.5"), "money on screen");
         string token = GameHost.server.FindUser(u => u.deviceId == "login-4").token;
         Assert.Equal(token, SceneDataManager.Instance.GetWXToken());
 

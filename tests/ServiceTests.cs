@@ -23,11 +23,6 @@ public class ServiceTests
         return ConfigManager<PuzzleConfig>.Instance.GetConfig();
     }
 
-    static int Calls(string call)
-    {
-        lock (AndroidJavaObject.calls) return AndroidJavaObject.calls.Count(c => c.Contains(call));
-    }
-
     [Fact]
     public void RewardVideoPaysAndCountsOnServer_NotReadyTips()
     {
@@ -60,8 +55,8 @@ public class ServiceTests
         lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
         GameHost.Login("svc-ads");
         // First launch: no stored splash choice yet, so only the loaded config shows it.
-        Assert.Equal(1, Calls("SplashAdPlugin.showSplashAd(com.unity3d.player.UnityPlayer,splash-local-1)"));
-        Assert.Equal(1, Calls("TopOnNativePlugin.initSDK(com.unity3d.player.UnityPlayer,app-local-1,key-local-1,native-local-1)"));
+        Assert.Equal(1, GameHost.JavaCalls("SplashAdPlugin.showSplashAd(com.unity3d.player.UnityPlayer,splash-local-1)"));
+        Assert.Equal(1, GameHost.JavaCalls("TopOnNativePlugin.initSDK(com.unity3d.player.UnityPlayer,app-local-1,key-local-1,native-local-1)"));
         ATRect banner = ATBannerAd.Instance.shown["banner-local-1"];
         Assert.Equal((81, 1777, 918, 143), (banner.x, banner.y, banner.width, banner.height));
         AdManager.Instance.hideBanner();
@@ -71,14 +66,14 @@ public class ServiceTests
         rect.sizeDelta = new Vector2(600, 300);
         rect.position = new Vector3(540, 960, 0);
         TopOnNativePlugin.GetInstance().ShowNativeByRect(rect, 0, 0, "WinPop", null);
-        Assert.Equal(1, Calls("TopOnNativePlugin.showNative(240,810,600,300,WinPop,)"));
+        Assert.Equal(1, GameHost.JavaCalls("TopOnNativePlugin.showNative(240,810,600,300,WinPop,)"));
 
         // Second launch: the splash stored by the first shows at start, and the config does not show it again.
         lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
         GameHost.Boot(false);
         Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.isConfigLoadOver));
         GameHost.Run(1);
-        Assert.Equal(1, Calls("showSplashAd"));
+        Assert.Equal(1, GameHost.JavaCalls("showSplashAd"));
 
         // Back in the foreground: the installed listener shows the splash again; the base listener the interstitial.
         var logs = new List<string>();
@@ -86,7 +81,7 @@ public class ServiceTests
         ReenterAd.Instance.StateListener.onForeground();
         new ApplicationStateListener().onForeground();
         GameHost.Run(0.1f);
-        Assert.Equal(2, Calls("showSplashAd"));
+        Assert.Equal(2, GameHost.JavaCalls("showSplashAd"));
         Assert.Contains("Ad show:interstitial-local-1", logs);
     }
 
@@ -142,7 +137,7 @@ public class ServiceTests
         GameObject overlay = GameObject.Find("loading2");
         Assert.True(overlay.activeInHierarchy);
         Assert.True(GameObject.Find("changeIconList0") != null && GameObject.Find("changeIconList1") == null);
-        Assert.Equal(1, Calls("TopOnNativePlugin.hideNative()"));
+        Assert.Equal(1, GameHost.JavaCalls("TopOnNativePlugin.hideNative()"));
         Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && !overlay.activeInHierarchy, 5));
         Assert.False(second);
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (not available here): answers the requests of src/CGameCommand.cs over HTTP on 127.0.0.1.
+// Stand-in for the game's server (not available here): answers the requests of src/CGameCommand.cs over HTTP on this machine.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ namespace GameServerStandIn
         public readonly List<UserRecord> Users = new List<UserRecord>();
         /// <summary>When set, served at /config instead of the shipped GameConfig.json.</summary>
         public string configJson;
-        readonly int port;
+        readonly string url;
         readonly object sync = new object();
         readonly Random random = new Random();
         readonly Dictionary<string, Func<UserRecord, JObject, object>> routes;
@@ -39,14 +39,15 @@ namespace GameServerStandIn
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
+        /// <summary>The base address, e.g. http://host:port, taken from the game's settings by the host.</summary>
         public string Url
         {
-            get { return "http://127.0.0.1:" + port; }
+            get { return url; }
         }
 
-        public GameServer(int port)
+        public GameServer(string url)
         {
-            this.port = port;
+            this.url = url.TrimEnd('/');
             routes = new Dictionary<string, Func<UserRecord, JObject, object>>
             {
                 { "/bind/wx", BindWX },
@@ -227,7 +228,8 @@ namespace GameServerStandIn
             if (Str(body, "gamePackage").Length > 0) u.gamePackage = Str(body, "gamePackage");
             double offline = u.pendingFriendMoney;
             u.pendingFriendMoney = 0;
-            return R("loginResult", true, "user", UserJson(u), "onlineMoney", 0.0, "offlineMoney", offline);
+            // Friend money earned while away comes as offlineMoney; onlineMoney is only for pings.
+            return R("loginResult", true, "user", UserJson(u), "offlineMoney", offline);
         }
 
         object BindWX(UserRecord u, JObject b)
@@ -632,38 +634,14 @@ namespace GameServerStandIn
             return ms.ToArray();
         }
 
-        /// <summary>A 2x2 RGB PNG whose colours come from the name, so each avatar differs.</summary>
+        /// <summary>A 2x2 PNG whose colours come from the name, so each avatar differs.</summary>
         static byte[] Png(string name)
         {
             int h = name.Aggregate(17, (a, c) => a * 31 + c);
-            var raw = new byte[14];
-            for (int y = 0; y < 2; y++)
-                for (int i = 0; i < 6; i++) raw[y * 7 + 1 + i] = (byte)(h >> ((i + y * 3) % 4 * 8) ^ (i * 40));
-            var z = new MemoryStream();
-            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            Chunk(png, "IHDR", new byte[] { 0, 0, 0, 2, 0, 0, 0, 2, 8, 2, 0, 0, 0 });
-            Chunk(png, "IDAT", z.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            byte[] head = new byte[8], tail = new byte[4];
-            BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
-            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte c in head.Skip(4).Concat(data))
-            {
-                crc ^= c;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-            }
-            BinaryPrimitives.WriteUInt32BigEndian(tail, ~crc);
-            s.Write(head, 0, 8);
-            s.Write(data, 0, data.Length);
-            s.Write(tail, 0, 4);
+            var tex = new UnityEngine.Texture2D(2, 2);
+            for (int i = 0; i < 4; i++)
+                tex.SetPixel(i % 2, i / 2, new UnityEngine.Color((h >> i * 8 & 255) / 255f, (h >> i * 3 & 255) / 255f, (i * 60) / 255f, 1));
+            return tex.EncodeToPNG();
         }
 
         // ---- small helpers ----

@@ -10,8 +10,8 @@ namespace DalnoRa.Core
     public class BaseScene : MonoBehaviour
     {
         /// <summary>
-        /// Builds the popup prefab at the Resources path under this scene and hands its T component
-        /// to onOpened. With keepOpenPopups false, popups already open in this scene close first.
+        /// Builds the popup prefab at the Resources path under this scene, over any popups already
+        /// open, and hands its T component to onOpened.
         /// </summary>
         public void OpenPopup<T>(string path, Action<T> onOpened = null, bool keepOpenPopups = true) where T : Popup
         {
@@ -20,14 +20,6 @@ namespace DalnoRa.Core
             {
                 Debug.LogError("Popup prefab not found: " + path);
                 return;
-            }
-
-            if (!keepOpenPopups)
-            {
-                foreach (Popup open in GetComponentsInChildren<Popup>())
-                {
-                    open.Close();
-                }
             }
 
             GameObject popupObject = Instantiate(prefab);

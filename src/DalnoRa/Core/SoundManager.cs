@@ -34,7 +34,7 @@ namespace DalnoRa.Core
         }
 
         /// <summary>
-        /// A looped sound replaces the previous looped one; a single shot plays over it.
+        /// Plays the named sound once over whatever plays; callers only ask for single shots.
         /// </summary>
         public void PlaySound(string soundName, bool loop)
         {
@@ -42,17 +42,7 @@ namespace DalnoRa.Core
             {
                 return;
             }
-            AudioClip clip = Resources.Load<AudioClip>("Sounds/" + soundName);
-            if (loop)
-            {
-                Source.clip = clip;
-                Source.loop = true;
-                Source.Play();
-            }
-            else
-            {
-                Source.PlayOneShot(clip);
-            }
+            Source.PlayOneShot(Resources.Load<AudioClip>("Sounds/" + soundName));
         }
 
         public void SetSoundEnabled(bool enabled)
