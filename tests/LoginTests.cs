@@ -182,6 +182,12 @@ public class LoginTests
         Assert.Equal("tapped bingWXBtn", GameHost.Tap("bingWXBtn"));
         Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips") == "已绑定其他微信"));
         Assert.Equal("LevelScene", SceneManager.GetActiveScene().name);
+        // The player refuses the WeChat authorization.
+        GameHost.Run(1.5f);
+        WeChatComponent.Instance.refuseNext = true;
+        GameHost.Tap("bingWXBtn");
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips") == "绑定失败"));
+        Assert.Null(me.wxUserInfo);
 
         me.openID = null;
         GameHost.Tap("bingWXBtn");

@@ -40,19 +40,7 @@ namespace FullSerializer
             this.error = error;
         }
 
-        public bool Succeeded { get { return error == null; } }
         public bool Failed { get { return error != null; } }
-
-        public fsResult AssertSuccess()
-        {
-            if (Failed) throw new Exception(error);
-            return this;
-        }
-
-        public fsResult AssertSuccessWithoutWarnings()
-        {
-            return AssertSuccess();
-        }
     }
 
     public static class fsJsonParser
@@ -69,12 +57,6 @@ namespace FullSerializer
                 data = null;
                 return fsResult.Fail(e.Message);
             }
-        }
-
-        public static fsData Parse(string input)
-        {
-            Parse(input, out fsData data).AssertSuccess();
-            return data;
         }
     }
 

@@ -24,14 +24,12 @@ namespace UnityEngine
     {
         public float scaleFactor { get; set; } = 1;
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class ParticleSystem : Component
@@ -59,7 +57,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }

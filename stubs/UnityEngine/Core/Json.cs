@@ -129,15 +129,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.strings.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            S.ints.Remove(key);
-            S.strings.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             store = new Store();

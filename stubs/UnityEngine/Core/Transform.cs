@@ -58,7 +58,6 @@ namespace UnityEngine
         }
 
         public Transform root => m_Parent is null ? this : m_Parent.root;
-        public int childCount => children.Count;
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -91,7 +90,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public int GetSiblingIndex() { return m_Parent is null ? 0 : m_Parent.children.IndexOf(this); }
 
         public void SetSiblingIndex(int index)
         {

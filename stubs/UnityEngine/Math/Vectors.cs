@@ -66,7 +66,6 @@ namespace UnityEngine
             return m > 1E-05f ? v / m : zero;
         }
 
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {

@@ -21,9 +21,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public int buildIndex { get; }
-        public bool isLoaded => name != null;
 
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -37,7 +35,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static int sceneCountInBuildSettings => build.Count;
 
         public static void AddBuildScene(string name, params string[] roots) { build.Add(new KeyValuePair<string, string[]>(name, roots)); }
 

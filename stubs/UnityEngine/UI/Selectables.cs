@@ -92,7 +92,6 @@ namespace UnityEngine.UI
 
         internal bool AnyOtherOn(Toggle toggle) => toggles.Exists(t => t != toggle && t.isOn);
 
-        public bool AnyTogglesOn() => toggles.Exists(t => t.isOn);
 
         internal void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
