@@ -46,12 +46,14 @@ namespace UnityEngine
             return null;
         }
 
+        static string[] files;
+
         // Like Unity, a path matches whatever its case; the extension is left out of the path.
         static string Find(string path, bool prefab)
         {
             if (!Directory.Exists(Root)) return null;
-            return Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .FirstOrDefault(f => (Path.GetExtension(f) == ".prefab") == prefab && string.Equals(
+            files ??= Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).ToArray();
+            return files.FirstOrDefault(f => (Path.GetExtension(f) == ".prefab") == prefab && string.Equals(
                     Path.GetRelativePath(Root, Path.ChangeExtension(f, null)).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase));
         }
 
