@@ -239,7 +239,7 @@ public class ZipUpdateManager : SingletonMonoBehaviour<ZipUpdateManager>
                     }
                     if (unzipCallback == null || unzipCallback.OnPreUnzip(entry))
                     {
-                        string unzipFilePath = outputPath + entry.Name;
+                        string unzipFilePath = Path.Combine(outputPath, entry.Name);
                         string fullOutputPath = Path.GetFullPath(outputPath);
                         if (!Path.GetFullPath(unzipFilePath).StartsWith(fullOutputPath, StringComparison.Ordinal))
                         {

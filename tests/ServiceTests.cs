@@ -176,31 +176,31 @@ public class ServiceTests
         GameHost.Boot(true, "svc-zip");
         Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.isConfigLoadOver));
         string data = Path.Combine(Application.persistentDataPath, "Excels", "data");
-        bool done = false;
-        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
-        Assert.True(GameHost.RunUntil(() => done));
-        Assert.Equal("1.0.1", PlayerPrefs.GetString("ExcelVersion"));
-        Assert.Equal("PK", Encoding.ASCII.GetString(File.ReadAllBytes(data), 0, 2));
-
-        // Same version and a matching MD5: no download, the callback comes at once.
-        Config().excelMD5 = ZipUpdateManager.getFileHash(data);
-        done = false;
-        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
-        Assert.True(done);
-        // A damaged local archive fails the MD5 check and is downloaded again.
-        File.WriteAllText(data, "damaged");
-        done = false;
-        ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
-        Assert.False(done);
-        Assert.True(GameHost.RunUntil(() => done));
-        Assert.Equal(Config().excelMD5, ZipUpdateManager.getFileHash(data));
-
-        byte[] table = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Excels", "SignReward.txt"));
-        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Excels", "SignReward.csv"), EncryptionManager.Conversion(table));
-        byte[] read = null;
-        ZipUpdateManager.Instance.GetExcelFile("SignReward", b => read = b);
-        Assert.True(GameHost.RunUntil(() => read != null));
-        Assert.Equal(table, read);
+        // The server's day-1 sign reward is changed from 0.1 to 0.7 for this test.
+        string served = Path.Combine(AppContext.BaseDirectory, "Resources", "Excels", "SignReward.txt"), table = File.ReadAllText(served);
+        string changed = table.Replace("\"num\":0.1}", "\"num\":0.7}");
+        File.WriteAllText(served, changed);
+        try
+        {
+            bool done = false;
+            ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
+            Assert.True(GameHost.RunUntil(() => done));
+            Assert.Equal("1.0.1", PlayerPrefs.GetString("ExcelVersion"));
+            byte[] read = null;
+            ZipUpdateManager.Instance.GetExcelFile("SignReward", b => read = b);
+            Assert.True(GameHost.RunUntil(() => read != null));
+            Assert.Equal(changed, Encoding.UTF8.GetString(read));
+            // Same version and a matching MD5: no download, the callback comes at once.
+            Config().excelMD5 = ZipUpdateManager.getFileHash(data);
+            ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = false);
+            Assert.False(done);
+            // A damaged local archive fails the MD5 check and is downloaded again.
+            File.WriteAllText(data, "damaged");
+            ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
+            Assert.True(!done && GameHost.RunUntil(() => done));
+            Assert.Equal(Config().excelMD5, ZipUpdateManager.getFileHash(data));
+        }
+        finally { File.WriteAllText(served, table); }
     }
 
     [Fact]

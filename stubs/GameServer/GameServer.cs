@@ -622,14 +622,23 @@ namespace GameServerStandIn
             catch (JsonException) { return null; }
         }
 
+        /// <summary>Each table as &lt;name&gt;.csv, XORed with src/EncryptionManager.cs's key: the form ZipUpdateManager.GetExcelFile reads.</summary>
         static byte[] ExcelsZip()
         {
+            const string key = "YOUR_ENCRYPTION_KEY";
             string dir = Path.Combine(ResDir, "Excels");
             if (!Directory.Exists(dir)) return null;
             var ms = new MemoryStream();
             using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
             {
-                foreach (string file in Directory.GetFiles(dir)) zip.CreateEntryFromFile(file, Path.GetFileName(file));
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    byte[] b = File.ReadAllBytes(file);
+                    for (int i = 0; i < b.Length; i++) b[i] ^= (byte)key[i % key.Length];
+                    ZipArchiveEntry entry = zip.CreateEntry(Path.GetFileNameWithoutExtension(file) + ".csv");
+                    entry.LastWriteTime = File.GetLastWriteTime(file);
+                    using (Stream s = entry.Open()) s.Write(b, 0, b.Length);
+                }
             }
             return ms.ToArray();
         }
