@@ -1,6 +1,7 @@
 // The host's part (DESIGN.md "The start"): server stand-in, scene table, frame loop, and standard
 // input as the player's finger: "<name>" taps a Button/Toggle, "<InputField name> <text>" types,
-// "show" lists what is on screen, "quit" ends. "a/name" picks the same-named object that has an ancestor a.
+// "<Dropdown name> <index>" picks, "foreground" brings the app back, "show" lists what is on screen, "quit"
+// ends. "a/name" picks the same-named object that has an ancestor a.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,7 +15,15 @@ public static class Program
 {
     public static void Main()
     {
-        new GameServerStandIn.GameServer(ServerUrl()).Start();
+        var server = new GameServerStandIn.GameServer(ServerUrl());
+        try
+        {
+            server.Start();
+        }
+        catch (System.Net.HttpListenerException)
+        {
+            Console.WriteLine("The address " + server.Url + " is taken: this game uses the server stand-in already running there.");
+        }
         AddScenes();
         SceneManager.LoadScene(0);
         var lines = new ConcurrentQueue<string>();
@@ -32,12 +41,15 @@ public static class Program
             bool inputDone = ended;
             while (lines.TryDequeue(out string line))
             {
-                if (line.Trim() == "quit") return;
-                if (line.Trim().Length > 0) Console.WriteLine(Command(line.Trim()));
+                if (line.Trim() == "quit") stopAt = DateTime.MinValue;
+                else if (line.Trim().Length > 0 && stopAt > DateTime.Now) Console.WriteLine(Command(line));
             }
             if (inputDone && stopAt == DateTime.MaxValue) stopAt = DateTime.Now.AddSeconds(3);
             Thread.Sleep(33);
         }
+        // As Unity quits: every object is destroyed (their OnDestroy saves and sends), then the requests in flight end.
+        PlayerLoop.Reset();
+        Thread.Sleep(1000);
     }
 
     /// <summary>The server's address (scheme, host and port), read from the app settings' config URL.</summary>
@@ -50,14 +62,41 @@ public static class Program
     /// <summary>Which root components each scene holds; build index 0 is LoginScene.</summary>
     public static void AddScenes()
     {
+        string server = ServerUrl();
         SceneManager.AddBuildScene("LoginScene",
             "LoginSceneManager", "GameConfigManager", "SceneDataManager\nrankNumImg = 3\nwxIconList = 8",
-            "PuzzleNetManager\nServerDatas = 2", "TipsManager", "RewardManager\ndaoJuSpirte = 4",
-            "name = TransitionCanvas\nPuzzleTransition\nchangeIconList = 3\nloading2: CanvasGroup");
+            "PuzzleNetManager\nServerDatas = 2\nPuzzleNetManager.ServerDatas.0.serverId = 正式服\nPuzzleNetManager.ServerDatas.0.serverUrl = " + server
+                + "\nPuzzleNetManager.ServerDatas.1.serverId = 测试服\nPuzzleNetManager.ServerDatas.1.serverUrl = " + server,
+            "TipsManager\n_tipsFather/_tips:\n_tipsFather.active = false", "RewardManager\ndaoJuSpirte = 4",
+            "name = TransitionCanvas\nPuzzleTransition\nchangeIconList = 3\nloading2: CanvasGroup\nstartGame/confirmPoricy:"
+                + "\nstartGame -> StartGame\nstartGame/policyButton -> OpenPolicyUrl");
         SceneManager.AddBuildScene("LevelScene",
-            "DalnoRa.Game.Scenes.LevelScene\nCanvas", "Camera", "PageManager", "MainPage", "RankPage",
-            "FriendPage\npageList = 4" + Rows("BeiLvTableList/row", "TravelExplainTableItem", 5),
-            "RedEnvelopeManager\ngetAD/Icon:\ncashTips/cashTipsBox:", "PaoMaDengManager");
+            "DalnoRa.Game.Scenes.LevelScene\nCanvas\ncashButton -> OnCashButtonPressed\nbackButton -> OnBackButton",
+            "Camera", "PageManager\noffineLineTips/offineLineText:\noffineLineTips.active = false" + Tabs("tabs", "_mainMenuToggleItem", "_rankMenuToggleItem", "_friendMenuToggleItem")
+                + "\n_mainMenuToggleItem/_toggle.isOn = true",
+            "MainPage\nwheelObj -> LevelScene.OpenWheelPopup",
+            "RankPage\nRankPage.active = false" + Tabs("tabs", "starMenuToggleItem", "goldMenuToggleItem", "levelMenuToggleItem"),
+            "FriendPage\npageList = 4\nFriendPage.active = false\npageList1.active = false\npageList2.active = false\npageList3.active = false"
+                + Tabs("tabs", "friend1MenuToggleItem", "friend2MenuToggleItem", "friend3MenuToggleItem")
+                + In("pageList0", "openInviteRecord", "friendHeadIcon1", "friendHeadIcon2", "inviteFriendButton", "openTravelGroupRule",
+                    "openTravelGroupIncomeDetail", "openGlobalExplain", "openIncomeExplain", "friendCountText", "friendTotalMoney",
+                    "level1FriendMoney", "level2FriendMoney", "allFriendTodayMoney", "progressDesc", "progressMoney", "progressMoneyDesc",
+                    "progressBar", "rocketTips", "MyInviteHavePage", "MyInviteNoPage")
+                + In("MyInviteHavePage", "inviteManIcon", "inviteManDesc") + In("MyInviteNoPage", "openInviteInfoBtn")
+                + In("pageList1", "friendListScrollRect", "friendListScrollControl", "page2BackBtn", "friend1MenuToggleItem",
+                    "friend2MenuToggleItem", "friend3MenuToggleItem")
+                + In("pageList2", "shouRuListScrollRect", "shouRuListScrollControl", "page3BackBtn")
+                + In("pageList3", "page4BackBtn", "BeiLvTableList") + Rows("BeiLvTableList/row", "TravelExplainTableItem", 5),
+            "RedEnvelopeManager\ngetAD/Icon:\ncashTips/cashTipsBox:\ngetAD -> GetADHandler\ngetCash -> GetCashHandler"
+                + In("getCash", "cashNum") + In("waitOpen", "waitOpenDesc") + In("haveOpen", "currRedNum", "allRedNum", "cashBtn")
+                + In("fillInfo", "nameInput", "acountInput", "phoneInput") + In("SubInfo", "acountText", "idText")
+                + In("cashRecord", "recordID", "recordDate", "recordCashNum")
+                + "\nwaitOpen/openButton -> OpenRedEnvelope\nwaitOpen/closeButton -> CloseRedEnvelope\nhaveOpen/closeButton -> CloseRedEnvelope"
+                + "\ncashBtn -> OpenCashTips\nhaveOpen/fillInfoBtn -> ShowFillInfo\nfillInfo/subInfoBtn -> OnSubInfoHandle"
+                + "\nfillInfo/closeButton -> CloseInfo\nSubInfo/closeButton -> CloseInfo\ncashRecordBtn -> OpenCashRecord"
+                + "\ncashRecord/closeButton -> CloseCashRecord\ncashTips/cashTipsBox/closeButton -> CloseCashTips"
+                + "\nwheelBtn -> LevelScene.OpenWheelPopup",
+            "PaoMaDengManager\nobj/tips:");
         SceneManager.AddBuildScene("HomeScene", "DalnoRa.Game.Scenes.HomeScene");
         SceneManager.AddBuildScene("GameScene", "DalnoRa.Game.Scenes.GameScene");
     }
@@ -68,10 +107,23 @@ public static class Program
         return string.Concat(Enumerable.Range(1, n).Select(i => "\n" + path + i + ": " + type));
     }
 
+    // Manifest lines that put the objects of these fields inside the panel that the code shows and hides.
+    static string In(string panel, params string[] fields)
+    {
+        return string.Concat(fields.Select(f => "\n" + panel + "/" + f + ":"));
+    }
+
+    // Manifest lines for a set of tabs (MenuToggleItems) whose toggles share one ToggleGroup.
+    static string Tabs(string group, params string[] items)
+    {
+        return "\n" + group + ": ToggleGroup" + string.Concat(items.Select(i => "\n" + i + "/_toggle.group = " + group));
+    }
+
     /// <summary>Runs one player command on the frame thread and returns what to print.</summary>
     public static string Command(string line)
     {
-        if (line == "show") return Show();
+        line = line.TrimStart().TrimEnd('\r');
+        if (line.Trim() == "show") return Show();
         try
         {
             int space = line.IndexOf(' ');
@@ -82,6 +134,18 @@ public static class Program
                 input.onEndEdit.Invoke(input.text);
                 return "typed " + line;
             }
+            Dropdown dropdown = space > 0 ? Find<Dropdown>(line.Substring(0, space)) : null;
+            if (dropdown != null)
+            {
+                dropdown.value = int.Parse(line.Substring(space + 1));
+                return "picked " + line + ": " + dropdown.options[dropdown.value].text;
+            }
+            line = line.Trim();
+            if (line == "foreground")
+            {
+                foreach (AndroidJavaProxy proxy in AndroidJavaObject.proxies.ToArray()) proxy.Invoke("onForeground", new object[0]);
+                return "app back in the foreground";
+            }
             Button button = Find<Button>(line);
             if (button != null)
             {
@@ -90,13 +154,15 @@ public static class Program
                 return "tapped " + line;
             }
             Toggle toggle = Find<Toggle>(line);
-            if (toggle == null) return line + ": no active Button, Toggle or InputField of that name";
+            if (toggle == null) return line + ": no active Button, Toggle, InputField or Dropdown of that name";
             toggle.isOn = !toggle.isOn;
             return "toggled " + line + " " + (toggle.isOn ? "on" : "off");
         }
         catch (Exception e)
         {
-            return line + ": " + e.GetType().Name + ": " + e.Message;
+            // As Unity's event system does, the exception of a handler is logged.
+            Debug.LogException(e);
+            return line + ": " + e.GetType().Name;
         }
     }
 
@@ -120,13 +186,14 @@ public static class Program
         var items = new List<string>();
         foreach (Component c in UnityEngine.Object.FindObjectsOfType<Text>().Cast<Component>()
                      .Concat(UnityEngine.Object.FindObjectsOfType<Button>()).Concat(UnityEngine.Object.FindObjectsOfType<Toggle>())
-                     .Concat(UnityEngine.Object.FindObjectsOfType<InputField>()))
+                     .Concat(UnityEngine.Object.FindObjectsOfType<InputField>()).Concat(UnityEngine.Object.FindObjectsOfType<Dropdown>()))
         {
             if (!c.gameObject.activeInHierarchy) continue;
             string path = c.gameObject.name;
             for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
             string what = c is Text text ? "Text \"" + text.text + "\"" : c is Toggle tg ? "Toggle " + (tg.isOn ? "on" : "off")
-                : c is InputField f ? "InputField \"" + f.text + "\"" : "Button";
+                : c is InputField f ? "InputField \"" + f.text + "\"" : c is Dropdown d
+                ? "Dropdown " + d.value + " [" + string.Join(", ", d.options.Select(o => o.text)) + "]" : "Button";
             items.Add(path + ": " + what);
         }
         items.Sort(StringComparer.Ordinal);

@@ -22,6 +22,8 @@ namespace GameServerStandIn
     public class GameServer
     {
         const int MaxWheelCount = 10;
+        /// <summary>A red packet waits for a new player, and again this long (ms) after the last one was opened.</summary>
+        const long RedPacketWait = 60 * 1000;
         const int RecordRed = 1, RecordFriend = 2, RecordBox = 3, RecordWheel = 4, RecordSign = 5, RecordOnline = 6, RecordCash = 7;
 
         public readonly List<UserRecord> Users = new List<UserRecord>();
@@ -249,7 +251,8 @@ namespace GameServerStandIn
         {
             u.openID = openId;
             u.wxToken = Guid.NewGuid().ToString("N");
-            u.nickname = "微信用户" + openId.Substring(3, Math.Min(4, openId.Length - 3));
+            // The name ends with the last characters of the code, its random part.
+            u.nickname = "微信用户" + openId.Substring(Math.Max(3, openId.Length - 4));
             u.icon = Url + "/avatar/" + openId + ".png";
             u.wxUserInfo = R("openid", openId, "nickname", u.nickname, "sex", 0, "province", "", "city", "", "country", "CN",
                 "headimgurl", u.icon, "privilege", new JArray(), "unionid", openId).ToString(Formatting.None);
@@ -501,6 +504,7 @@ namespace GameServerStandIn
                 u.onlineSeconds = 0;
             }
             u.onlineMinute = (int)(u.onlineSeconds / 60);
+            if (now - u.lastRedAdTime >= RedPacketWait) u.hasRedPacket = true;
             // One new sign-in day a calendar day, once the previous one is claimed.
             int next = Array.IndexOf(u.signStates, 0);
             if (next >= 0 && Array.IndexOf(u.signStates, 1) < 0 && u.lastSignDay != Today()) u.signStates[next] = 1;

@@ -1,13 +1,16 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject/Class/Proxy): no Java VM here, calls answer default values.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        // Added for the host: every call made, as "class.method(args)", since nothing else shows them.
+        // Added for the host: every call made, as "class.method(args)", printed since nothing else shows them,
+        // and the proxies handed to the Java side, which the host calls as Java would.
         public static readonly List<string> calls = new List<string>();
+        public static readonly List<AndroidJavaProxy> proxies = new List<AndroidJavaProxy>();
         readonly string className;
 
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -32,7 +35,10 @@ namespace UnityEngine
 
         void Record(string methodName, object[] args)
         {
-            lock (calls) calls.Add(className + "." + methodName + "(" + string.Join(",", args) + ")");
+            string call = className + "." + methodName + "(" + string.Join(",", args) + ")";
+            lock (calls) calls.Add(call);
+            lock (proxies) proxies.AddRange(args.OfType<AndroidJavaProxy>());
+            Console.WriteLine("Android: " + call);
         }
 
         // Java objects come back as inert objects of the same class (as getInstance gives) so call chains go on;
@@ -53,5 +59,12 @@ namespace UnityEngine
         public readonly AndroidJavaClass javaInterface;
 
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = new AndroidJavaClass(javaInterface); }
+
+        // What the Java side calls: the C# method of that name.
+        public virtual AndroidJavaObject Invoke(string methodName, object[] args)
+        {
+            GetType().GetMethod(methodName).Invoke(this, args);
+            return null;
+        }
     }
 }

@@ -24,22 +24,83 @@ namespace UnityEngine
         static bool dirLoaded;
 
         // Lines: a component type of the root; `field = N`; `path/to/child: Type, Type` (a child object, its first
-        // segment searched among the filled descendants); `name = X` names a scene root (else its first type's name).
-        static (List<Type>, Dictionary<string, int>, List<(string, List<Type>)>) Parse(string manifest)
+        // segment searched among the filled descendants, a blank field object of that name moved there with its
+        // holder); `path.member = value` (a serialized value; `active` for the object itself); `path -> Method` or
+        // `path -> Type.Method` (the Button at path calls a public method of the root's or the fill's component,
+        // as the editor's On Click list does); `name = X` names a scene root (else its first type's name).
+        static (List<Type>, Dictionary<string, int>, List<string>) Parse(string manifest)
         {
             var comps = new List<Type>();
             var counts = new Dictionary<string, int>();
-            var children = new List<(string, List<Type>)>();
+            var later = new List<string>();
             foreach (var raw in manifest.Split('\n'))
             {
                 var line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//") || line.StartsWith("name =")) continue;
                 int eq = line.IndexOf('='), colon = line.IndexOf(':');
-                if (eq > 0) counts[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim());
-                else if (colon > 0) children.Add((line.Substring(0, colon).Trim(), line.Substring(colon + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Select(ComponentType).ToList()));
+                if (line.Contains("->") || (eq > 0 && line.Substring(0, eq).Contains('.')) || (colon > 0 && eq < 0)) later.Add(line);
+                else if (eq > 0) counts[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim());
                 else comps.Add(ComponentType(line));
             }
-            return (comps, counts, children);
+            return (comps, counts, later);
+        }
+
+        // Runs a child, value or On Click line once the fill is done.
+        static void Apply(GameObject root, string line, Ctx ctx)
+        {
+            int arrow = line.IndexOf("->"), eq = line.IndexOf('=');
+            if (arrow > 0)
+            {
+                var go = ChildAt(root, line.Substring(0, arrow).Trim());
+                var button = go.GetComponent<UI.Button>() ?? go.AddComponent<UI.Button>();
+                string call = line.Substring(arrow + 2).Trim();
+                int dot = call.LastIndexOf('.');
+                var owners = dot < 0 ? root.components : ctx.roots.SelectMany(r => r.GetComponentsInChildren<Component>(true))
+                    .Where(c => c.GetType().Name == call.Substring(0, dot) || c.GetType().FullName == call.Substring(0, dot)).ToList();
+                string name = call.Substring(dot + 1);
+                var target = owners.FirstOrDefault(c => c.GetType().GetMethod(name, Type.EmptyTypes) != null)
+                    ?? throw new ArgumentException("No component with a public method for: " + line);
+                button.onClick.AddListener((Events.UnityAction)Delegate.CreateDelegate(typeof(Events.UnityAction), target, target.GetType().GetMethod(name, Type.EmptyTypes)));
+            }
+            else if (eq > 0)
+            {
+                string[] left = line.Substring(0, eq).Trim().Split('.');
+                string value = line.Substring(eq + 1).Trim();
+                var go = ChildAt(root, left[0]);
+                if (left[1] == "active")
+                {
+                    go.SetActive(bool.Parse(value));
+                    return;
+                }
+                object owner = go.components.FirstOrDefault(c => Member(c.GetType(), left[1]) != null)
+                    ?? throw new ArgumentException("No component with member for: " + line);
+                for (int i = 1; i < left.Length - 1; i++)
+                    owner = owner is IList list ? list[int.Parse(left[i])] : Member(owner.GetType(), left[i]) is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)Member(owner.GetType(), left[i])).GetValue(owner);
+                var member = Member(owner.GetType(), left[left.Length - 1]);
+                Type t = member is FieldInfo mf ? mf.FieldType : ((PropertyInfo)member).PropertyType;
+                object v = t == typeof(GameObject) ? ChildAt(root, value) : typeof(Component).IsAssignableFrom(t) ? ChildAt(root, value).GetComponent(t)
+                    : t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
+                if (member is FieldInfo fi) fi.SetValue(owner, v);
+                else ((PropertyInfo)member).SetValue(owner, v);
+            }
+            else
+            {
+                int colon = line.IndexOf(':');
+                var child = ChildAt(root, line.Substring(0, colon).Trim());
+                AddAll(child, line.Substring(colon + 1).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Select(ComponentType).ToList());
+                foreach (var c in child.components.ToArray()) Fill(c, child, ctx, 1);
+            }
+        }
+
+        static MemberInfo Member(Type t, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (; t != null; t = t.BaseType)
+            {
+                var m = (MemberInfo)t.GetField(name, flags | BindingFlags.DeclaredOnly) ?? t.GetProperty(name, flags | BindingFlags.DeclaredOnly);
+                if (m != null) return m;
+            }
+            return null;
         }
 
         static Type ComponentType(string name)
@@ -47,12 +108,28 @@ namespace UnityEngine
             return FindType(name) ?? throw new ArgumentException("Unknown component type in manifest: " + name);
         }
 
+        // The first segment is searched among the root's objects, each next one under the last; a blank field
+        // object of that name elsewhere in the fill (in its `<name>Panel` holder) is moved there with its holder.
         static GameObject ChildAt(GameObject root, string path)
         {
             var parts = path.Split('/');
-            var cur = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == parts[0])?.gameObject ?? Child(root, parts[0], false);
-            foreach (var part in parts.Skip(1)) cur = cur.transform.Find(part)?.gameObject ?? Child(cur, part, false);
+            var cur = Named(root, parts[0]) ?? Child(root, parts[0], false);
+            foreach (var part in parts.Skip(1))
+            {
+                var next = Named(cur, part);
+                if (next is null && Named(root, part) is GameObject blank && blank.transform.parent?.name == part + "Panel")
+                {
+                    blank.transform.parent.SetParent(cur.transform, false);
+                    next = blank;
+                }
+                cur = next ?? Child(cur, part, false);
+            }
             return cur;
+        }
+
+        static GameObject Named(GameObject under, string name)
+        {
+            return under.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
         }
 
         static void AddAll(GameObject go, List<Type> comps)
@@ -73,11 +150,11 @@ namespace UnityEngine
         internal static List<GameObject> Build(IEnumerable<string> manifests, string name)
         {
             var ctx = new Ctx();
-            var childLines = new List<List<(string, List<Type>)>>();
+            var later = new List<List<string>>();
             foreach (var m in manifests)
             {
-                var (comps, counts, children) = Parse(m);
-                childLines.Add(children);
+                var (comps, counts, lines) = Parse(m);
+                later.Add(lines);
                 string named = m.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("name ="))?.Substring(6).Trim();
                 var go = new GameObject(name ?? named ?? (comps.Count > 0 ? comps[0].Name : "GameObject"), true, false);
                 AddAll(go, comps);
@@ -87,12 +164,7 @@ namespace UnityEngine
             foreach (var go in ctx.roots)
                 foreach (var c in go.components.ToArray()) Fill(c, go, ctx, 0);
             for (int i = 0; i < ctx.roots.Count; i++)
-                foreach (var (path, comps) in childLines[i])
-                {
-                    var child = ChildAt(ctx.roots[i], path);
-                    AddAll(child, comps);
-                    foreach (var c in child.components.ToArray()) Fill(c, child, ctx, 1);
-                }
+                foreach (var line in later[i]) Apply(ctx.roots[i], line, ctx);
             return ctx.roots;
         }
 
