@@ -49,18 +49,11 @@ namespace AnyThinkAds.Api
     // Describes the ad that was shown.
     public class ATCallbackInfo
     {
-        public readonly string adunit_id;
-
-        public ATCallbackInfo(string unitId)
-        {
-            adunit_id = unitId;
-        }
     }
 
     public class ATRect
     {
         public int x, y, width, height;
-        public bool usesPixel;
 
         public ATRect(int x, int y, int width, int height, bool usesPixel)
         {
@@ -68,7 +61,6 @@ namespace AnyThinkAds.Api
             this.y = y;
             this.width = width;
             this.height = height;
-            this.usesPixel = usesPixel;
         }
     }
 
@@ -110,7 +102,7 @@ namespace AnyThinkAds.Api
                 return;
             }
             if (listener == null) return;
-            ATCallbackInfo info = new ATCallbackInfo(unitId);
+            ATCallbackInfo info = new ATCallbackInfo();
             listener.onRewardedVideoAdPlayStart(unitId, info);
             listener.onRewardedVideoAdPlayEnd(unitId, info);
             listener.onReward(unitId, info);
@@ -148,7 +140,7 @@ namespace AnyThinkAds.Api
                 return;
             }
             if (listener == null) return;
-            ATCallbackInfo info = new ATCallbackInfo(unitId);
+            ATCallbackInfo info = new ATCallbackInfo();
             listener.onInterstitialAdShow(unitId, info);
             listener.onInterstitialAdClose(unitId, info);
         }
@@ -190,7 +182,7 @@ namespace AnyThinkAds.Api
             }
             rects.TryGetValue(unitId, out ATRect rect);
             shown[unitId] = rect;
-            listener?.onAdImpress(unitId, new ATCallbackInfo(unitId));
+            listener?.onAdImpress(unitId, new ATCallbackInfo());
         }
 
         public void hideBannerAd(string unitId)

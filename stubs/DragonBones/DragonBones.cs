@@ -34,7 +34,6 @@ namespace DragonBones
     {
         public string name;
         public Material texture;
-        public Material uiTexture;
     }
 
     public class Animation
@@ -164,10 +163,7 @@ namespace DragonBones
         {
             JObject json = LoadJson(path);
             if (json == null) return null;
-            UnityTextureAtlasData atlas = new UnityTextureAtlasData { name = string.IsNullOrEmpty(name) ? (string)json["name"] : name };
-            if (isUGUI) atlas.uiTexture = new Material();
-            else atlas.texture = new Material();
-            return atlas;
+            return new UnityTextureAtlasData { name = string.IsNullOrEmpty(name) ? (string)json["name"] : name, texture = new Material() };
         }
 
         // Builds a GameObject named after the armature, holding its component; null if the armature is unknown.

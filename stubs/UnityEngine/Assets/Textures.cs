@@ -1,5 +1,4 @@
 // Stand-in for Unity's texture, sprite and other art assets (engine not available here).
-using System;
 using System.IO;
 using System.IO.Compression;
 
@@ -60,36 +59,13 @@ namespace UnityEngine
         // Reads from the active render target in Unity; nothing is rendered here, so pixels stay as they are.
         public void ReadPixels(Rect source, int destX, int destY) { }
 
-        // Takes the size from a PNG or JPEG header; the pixels are not decoded.
+        // Takes the size from a PNG header; the pixels are not decoded.
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 24)
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
                 return false;
-            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
-                Resize(BigEndian(data, 16, 4), BigEndian(data, 20, 4));
-                return true;
-            }
-            if (data[0] != 0xFF || data[1] != 0xD8)
-                return false;
-            for (int i = 2; i + 8 < data.Length;)
-            {
-                if (data[i] != 0xFF)
-                    return false;
-                byte m = data[i + 1];
-                if (m == 0xFF || m == 0x01 || (m >= 0xD0 && m <= 0xD8))
-                {
-                    i += m == 0xFF ? 1 : 2;
-                    continue;
-                }
-                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                {
-                    Resize(BigEndian(data, i + 7, 2), BigEndian(data, i + 5, 2));
-                    return true;
-                }
-                i += 2 + BigEndian(data, i + 2, 2);
-            }
-            return false;
+            Resize(BigEndian(data, 16, 4), BigEndian(data, 20, 4));
+            return true;
         }
 
         static int BigEndian(byte[] d, int at, int n)

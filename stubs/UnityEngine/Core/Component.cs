@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (engine not available here).
 using System;
 using System.Collections;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -50,45 +49,10 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            return PlayerLoop.StartRoutine(this, routine, null);
+            return PlayerLoop.StartRoutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in PlayerLoop.routines.Where(c => ReferenceEquals(c.owner, this) && c.root == routine)) c.done = true;
-        }
-
-        public void StopAllCoroutines() { PlayerLoop.StopRoutines(this, false); }
-
-        public void Invoke(string methodName, float time) { PlayerLoop.StartRoutine(this, Invoker(methodName, time, -1), methodName); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            PlayerLoop.StartRoutine(this, Invoker(methodName, time, repeatRate), methodName);
-        }
-
-        public void CancelInvoke() { PlayerLoop.StopRoutines(this, true); }
-
-        public void CancelInvoke(string methodName)
-        {
-            foreach (var c in PlayerLoop.routines.Where(c => ReferenceEquals(c.owner, this) && c.invoke == methodName)) c.done = true;
-        }
-
-        IEnumerator Invoker(string methodName, float time, float repeatRate)
-        {
-            yield return new WaitForSeconds(time);
-            while (true)
-            {
-                PlayerLoop.Send(this, methodName);
-                if (repeatRate < 0) yield break;
-                yield return new WaitForSeconds(repeatRate);
-            }
-        }
+        public void StopAllCoroutines() { PlayerLoop.StopRoutines(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -28,7 +28,7 @@ namespace UnityEngine
                 // Like Unity, no Start for an object already marked for destruction (e.g. in its Awake).
                 if (!b.onState || pendingDestroy.Contains(b) || pendingDestroy.Contains(b.gameObject)) continue;
                 b.started = true;
-                if (Send(b, "Start") is IEnumerator e && b is MonoBehaviour mb) StartRoutine(mb, e, null);
+                if (Send(b, "Start") is IEnumerator e && b is MonoBehaviour mb) StartRoutine(mb, e);
             }
             foreach (var b in Live().Where(b => b.started)) if (b.onState) Send(b, "Update");
             RunRoutines(false);
@@ -101,7 +101,7 @@ namespace UnityEngine
                     b.onState = on;
                     Send(b, on ? "OnEnable" : "OnDisable");
                 }
-                if (!go.activeInHierarchy && b is MonoBehaviour mb) StopRoutines(mb, false);
+                if (!go.activeInHierarchy && b is MonoBehaviour mb) StopRoutines(mb);
             }
             foreach (var child in go.transform.children.ToArray()) Refresh(child.gameObject);
         }
@@ -156,19 +156,19 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string invoke)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            var c = new Coroutine { owner = owner, root = routine, invoke = invoke };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             routines.Add(c);
             Step(c);
             return c;
         }
 
-        internal static void StopRoutines(MonoBehaviour owner, bool invokes)
+        internal static void StopRoutines(MonoBehaviour owner)
         {
-            foreach (var c in routines.Where(c => ReferenceEquals(c.owner, owner) && (c.invoke != null) == invokes)) c.done = true;
+            foreach (var c in routines.Where(c => ReferenceEquals(c.owner, owner))) c.done = true;
         }
 
         // Resumes every routine whose wait is over; end = the end-of-frame pass.
@@ -177,7 +177,7 @@ namespace UnityEngine
             foreach (var c in routines.ToArray())
             {
                 if (c.done) continue;
-                if (c.owner.destroyed || (c.invoke == null && !c.owner.gameObject.activeInHierarchy)) c.done = true;
+                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) c.done = true;
                 else if (Ready(c, end)) Step(c);
             }
             routines.RemoveAll(c => c.done);
@@ -269,10 +269,8 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        internal string invoke;
         internal object wait;
         internal int frame;
         internal float until;
@@ -327,23 +325,13 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        internal Func<bool> doneWhen;
         internal bool done;
         internal float m_Progress;
 
-        public bool isDone => doneWhen != null ? doneWhen() : done;
-        public float progress => doneWhen != null ? (isDone ? 1 : 0) : m_Progress;
+        public bool isDone => done;
+        public float progress => m_Progress;
         public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        internal static readonly HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient();
 
         readonly Task task;
         byte[] m_Bytes;

@@ -10,12 +10,15 @@ namespace UnityEngine.Video
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+    }
+}
 
-        public string oldName { get; }
+namespace UnityEngine.Networking
+{
+    internal class NetworkingPlaceholder
+    {
     }
 }
 

@@ -22,7 +22,6 @@ namespace UnityEngine.UI
             set { m_Content = value; }
         }
 
-        public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
 
@@ -47,19 +46,6 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 
     public class CanvasScaler : UIBehaviour

@@ -41,8 +41,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
         public ToggleGroup group
         {
             get { return m_Group; }
@@ -60,7 +58,7 @@ namespace UnityEngine.UI
             }
         }
 
-        void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value)
                 return;
@@ -92,17 +90,13 @@ namespace UnityEngine.UI
 
         internal bool AnyOtherOn(Toggle toggle) => toggles.Exists(t => t != toggle && t.isOn);
 
-
         internal void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
             foreach (var t in toggles.ToArray())
             {
                 if (t == toggle || !t.isOn)
                     continue;
-                if (sendCallback)
-                    t.isOn = false;
-                else
-                    t.SetIsOnWithoutNotify(false);
+                t.Set(false, sendCallback);
             }
         }
     }
