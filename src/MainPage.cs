@@ -128,7 +128,6 @@ public class MainPage : MonoBehaviour,IPage
                             SceneDataManager.Instance.loginData.SetCurrMoney(onlineReward.sumCash);
                             SceneDataManager.Instance.loginData.SetCurrGold(onlineReward.currentGold);
 
-                            // Taken before the event, which moves onelineRewardObject to the next level.
                             var claimed = onelineRewardObject.GetRewardData()[0];
                             EventManager.Instance.InvokeEventType(EventManager.EventType.OnlineReward);
 

@@ -1,6 +1,5 @@
 // The game's own wrapper of its Java native-ad plugin (missing from the sources).
 using System.Collections.Generic;
-using LitJson;
 using UnityEngine;
 
 public class TopOnNativePlugin
@@ -47,7 +46,6 @@ public class TopOnNativePlugin
         float height = rect.rect.height;
         int left = (int) (rect.position.x - width * rect.pivot.x) + offsetX;
         int top = (int) (Screen.height - rect.position.y - height * (1 - rect.pivot.y)) + offsetY;
-        string extra = localExtra == null ? "" : JsonMapper.ToJson(localExtra);
-        GetPlugin().Call("showNative", left, top, (int) width, (int) height, placement, extra);
+        GetPlugin().Call("showNative", left, top, (int) width, (int) height, placement, "");
     }
 }

@@ -34,7 +34,6 @@ public class RewardTests
         // No Levels files are shipped, so level 1 lies past gameMaxLevel: a faker level.
         Assert.Equal("tapped levelButton", GameHost.Tap("levelButton"));
         var start = UnityEngine.Object.FindObjectOfType<StartGamePopup>();
-        Assert.True(start.isFaker);
         Assert.Equal("1", GameHost.Text("NewStartGamePopup(Clone)/levelText"));
         start.Close();
         // A level counted as real whose Levels/1 file is missing: error 101.

@@ -4,14 +4,14 @@ using System.Collections;
 namespace RenteNor.BuildTools
 {
     /// <summary>
-    /// Takes the config group json and gives back the json to use. This one keeps it as given and
-    /// finishes at once; a loader for a config service overrides loadConfig.
+    /// Takes the config group json and gives back the json to use: it keeps it as given and
+    /// finishes at once.
     /// </summary>
     public class ThirdPartyConfigLoader
     {
-        protected string config;
+        private string config;
 
-        public virtual IEnumerator loadConfig(string json, float timeout)
+        public IEnumerator loadConfig(string json, float timeout)
         {
             config = json;
             yield break;

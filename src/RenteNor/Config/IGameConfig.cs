@@ -11,6 +11,5 @@ namespace RenteNor.Config
         bool shouldPreLoadBeforeCheck();
         bool shouldOpenErrorReport();
         bool shouldOpenDataTracker();
-        bool shouldOpenDataTrackerBase();
     }
 }

@@ -8,17 +8,11 @@ namespace RenteNor.ad
         void init(string appID, string appKey, AdConfig config);
         void preloadRewardVideoAd(bool vertical, AdLoadListener listener);
         void preloadInterstitialAd(int width, int height, bool vertical, AdLoadListener listener);
-        void loadBannerAd();
         void showBannerAd(int width, int height, bool showAtTop, AdShowListener listener);
         void hideBanner();
         void showInterstitialAd(AdShowListener listener, string position);
         void showRewardVideo(AdShowListener listener, string position);
-        bool canShowAd(string codeID);
         bool canShowRewardAd();
         bool canShowInterstitialAd();
-        void showNative(float left, float top, float width, float height, string position);
-        void hideNative();
-        AdConfig getConfig();
-        void ErrorReport();
     }
 }

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 namespace DalnoRa.Game.Common
 {
     /// <summary>
-    /// Lives and booster-shop settings. Read from Resources "game_configuration" when present,
-    /// otherwise these defaults apply.
+    /// Lives and booster-shop settings.
     /// </summary>
     [Serializable]
     public class GameConfiguration

@@ -1,6 +1,5 @@
 // The game's own match-game manager, missing from the sources; written from its callers.
 using DalnoRa.Core;
-using FullSerializer;
 using UnityEngine;
 
 namespace DalnoRa.Game.Common
@@ -11,8 +10,6 @@ namespace DalnoRa.Game.Common
     /// </summary>
     public class PuzzleMatchManager : MonoBehaviour
     {
-        private const string ConfigurationFile = "game_configuration";
-
         private static PuzzleMatchManager instance;
 
         public static PuzzleMatchManager Instance
@@ -62,13 +59,7 @@ namespace DalnoRa.Game.Common
             }
             instance = this;
             DontDestroyOnLoad(gameObject);
-            gameConfig = FileUtils.FileExists(ConfigurationFile)
-                ? FileUtils.LoadJsonFile<GameConfiguration>(new fsSerializer(), ConfigurationFile)
-                : null;
-            if (gameConfig == null)
-            {
-                gameConfig = new GameConfiguration();
-            }
+            gameConfig = new GameConfiguration();
             livesSystem = new LivesSystem(gameConfig);
             gameMaxLevel = 0;
             while (FileUtils.FileExists("Levels/" + (gameMaxLevel + 1)))

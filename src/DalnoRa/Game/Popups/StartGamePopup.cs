@@ -14,17 +14,11 @@ namespace DalnoRa.Game.Popups
         [SerializeField]
         private Text levelText;
 
-        public int numLevel;
-        public bool isFaker;
-
         /// <summary>
-        /// Shows the level number and remembers the choice, also in PuzzleMatchManager for the
-        /// win and lose tracking.
+        /// Shows the level number and keeps it in PuzzleMatchManager for the win and lose tracking.
         /// </summary>
         public void LoadLevelData(int level, bool isFaker = false)
         {
-            numLevel = level;
-            this.isFaker = isFaker;
             levelText.text = level.ToString();
             PuzzleMatchManager.Instance.lastSelectedFakerLevel = level;
         }
