@@ -1,4 +1,3 @@
-// The game's own wrapper of its Java app-update plugin (missing from the sources).
 using UnityEngine;
 
 public class AppUpdatePlugin

@@ -1,4 +1,3 @@
-// The game's own global-namespace types that are missing from the sources; written from their callers.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

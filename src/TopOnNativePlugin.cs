@@ -1,4 +1,3 @@
-// The game's own wrapper of its Java native-ad plugin (missing from the sources).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's own background-music player, missing from the sources; written from its callers.
 using RenteNor.Singleton;
 using UnityEngine;
 

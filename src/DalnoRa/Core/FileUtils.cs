@@ -1,4 +1,3 @@
-// The game's own Resources file helpers, missing from the sources; written from their callers.
 using FullSerializer;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's own page interface, missing from the sources; written from its implementers.
 namespace DalnoRa.Core
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// The game's own popup base class, missing from the sources; written from its callers.
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-// The game's own scene-change component, missing from the sources; written from its callers.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,4 +1,3 @@
-// The game's own sound-effect player, missing from the sources; written from its callers.
 using RenteNor.Singleton;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's own third-party config loader (missing from the sources).
 using System.Collections;
 
 namespace RenteNor.BuildTools

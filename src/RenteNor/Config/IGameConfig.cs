@@ -1,4 +1,3 @@
-// The game's own game config interface (missing from the sources).
 namespace RenteNor.Config
 {
     public interface IGameConfig

@@ -1,4 +1,3 @@
-// The game's own storage encryption (missing from the sources).
 using System;
 using System.Security.Cryptography;
 using System.Text;

@@ -1,4 +1,3 @@
-// The game's own byte buffer (missing from the sources).
 using System;
 
 namespace RenteNor.Net

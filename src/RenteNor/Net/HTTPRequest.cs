@@ -1,4 +1,3 @@
-// The game's own blocking HTTP request (missing from the sources).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,4 +1,3 @@
-// The game's own marker interface for managers (missing from the sources).
 namespace RenteNor.Singleton
 {
     public interface IManager

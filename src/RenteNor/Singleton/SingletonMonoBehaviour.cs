@@ -1,4 +1,3 @@
-// The game's own MonoBehaviour singleton base (missing from the sources).
 using UnityEngine;
 
 namespace RenteNor.Singleton

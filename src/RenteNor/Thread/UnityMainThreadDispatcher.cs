@@ -1,4 +1,3 @@
-// The game's own main-thread dispatcher (missing from the sources).
 using System;
 using System.Collections.Generic;
 using RenteNor.Singleton;

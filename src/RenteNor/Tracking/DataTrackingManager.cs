@@ -1,4 +1,3 @@
-// The game's own analytics manager (missing from the sources).
 using System.Collections.Generic;
 using System.Text;
 using RenteNor.BuildTools.Config;

@@ -1,4 +1,3 @@
-// The game's own general helpers (missing from the sources).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

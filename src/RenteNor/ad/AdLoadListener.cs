@@ -1,4 +1,3 @@
-// The game's own ad load listener (missing from the sources).
 using System;
 
 namespace RenteNor.ad

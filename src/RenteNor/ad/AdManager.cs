@@ -1,4 +1,3 @@
-// The game's own ad manager (missing from the sources).
 using System;
 using RenteNor.Config;
 using RenteNor.Singleton;

@@ -1,4 +1,3 @@
-// The game's own ad show listener (missing from the sources).
 using System;
 
 namespace RenteNor.ad

@@ -1,4 +1,3 @@
-// The game's own ad SDK adapter interface (missing from the sources).
 using RenteNor.Config;
 
 namespace RenteNor.ad

@@ -1,4 +1,3 @@
-// The game's own return-to-app ad hook (missing from the sources).
 using RenteNor.Android;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's own list control, missing from the sources; written from its callers.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

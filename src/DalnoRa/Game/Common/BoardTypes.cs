@@ -1,5 +1,3 @@
-// The game's own board and goal data types, missing from the sources (used only by the unreached
-// level-game code); only the members that code uses.
 using System.Collections.Generic;
 
 namespace DalnoRa.Game.Common

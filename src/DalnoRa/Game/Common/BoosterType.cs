@@ -1,6 +1,8 @@
-// The game's own booster enum, missing from the sources; the values are the GameData booster ids.
 namespace DalnoRa.Game.Common
 {
+    /// <summary>
+    /// The values are the GameData booster ids.
+    /// </summary>
     public enum BoosterType
     {
         HorizontalBomb = 0,

@@ -1,4 +1,3 @@
-// The game's own level-game settings, missing from the sources; written from their callers.
 using System;
 using System.Collections.Generic;
 

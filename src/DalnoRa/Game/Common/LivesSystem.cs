@@ -1,4 +1,3 @@
-// The game's own lives counter (the class of PuzzleMatchManager.livesSystem), missing from the sources.
 using System;
 
 namespace DalnoRa.Game.Common

@@ -1,4 +1,3 @@
-// The game's own reward tables, missing from the sources; read from Resources "other_configuration".
 using System;
 using System.Collections.Generic;
 

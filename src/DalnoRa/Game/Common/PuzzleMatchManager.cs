@@ -1,4 +1,3 @@
-// The game's own match-game manager, missing from the sources; written from its callers.
 using DalnoRa.Core;
 using UnityEngine;
 

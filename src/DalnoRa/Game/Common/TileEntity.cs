@@ -1,4 +1,3 @@
-// The game's own board-tile base class, missing from the sources (used only by the unreached board code).
 using UnityEngine;
 
 namespace DalnoRa.Game.Common

@@ -1,4 +1,3 @@
-// The game's own base of the level's win and lose popups, missing from the sources.
 using DalnoRa.Core;
 using UnityEngine;
 

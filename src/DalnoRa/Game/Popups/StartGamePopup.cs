@@ -1,4 +1,3 @@
-// The game's own level-start popup, missing from the sources; written from its callers.
 using DalnoRa.Core;
 using DalnoRa.Game.Common;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// The game's own level (match-game) scene, missing from the sources; written from its callers.
 using System.Collections.Generic;
 using DalnoRa.Core;
 using DalnoRa.Game.Common;

@@ -1,4 +1,3 @@
-// The game's own in-level booster button, missing from the sources (used only by unreached code).
 using DalnoRa.Game.Common;
 using UnityEngine;
 using UnityEngine.UI;

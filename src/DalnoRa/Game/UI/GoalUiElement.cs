@@ -1,4 +1,3 @@
-// The game's own level-goal widget, missing from the sources (used only by the unreached level HUD).
 using DalnoRa.Game.Common;
 using UnityEngine;
 using UnityEngine.UI;

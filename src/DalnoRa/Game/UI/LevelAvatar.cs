@@ -1,4 +1,3 @@
-// The game's own player marker of the map, missing from the sources (used only by the unreached MapList).
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The game's own level button of the map, missing from the sources (used only by the unreached MapList).
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-// The game's own build-time app config (missing from the sources).
 using System;
 using UnityEngine;
 
