@@ -24,17 +24,6 @@ public class FriendTests
         return me;
     }
 
-    /// <summary>Taps, then returns the toast that comes (at once or with the reply) and lets it fade.</summary>
-    static string TapForTip(string tap)
-    {
-        Text tips = Program.Find<Text>("_tips");
-        tips.text = "";
-        GameHost.Tap(tap);
-        GameHost.RunUntil(() => tips.text != "", 5);
-        GameHost.Run(1.5f);
-        return tips.text;
-    }
-
     // Job 32: the code, the friend counts, copy with its tip, the inviter button's label.
     [Fact]
     public void MyInviteCodeShowsCodeCountsAndCopies()
@@ -47,7 +36,8 @@ public class FriendTests
         Assert.Equal("2", GameHost.Text("friend1TypeNumText"));
         Assert.Equal("1", GameHost.Text("friend2TypeNumText"));
         Assert.Equal("填写邀请人", GameHost.Text("playerBeInviteText"));
-        Assert.Equal("邀请码已复制", TapForTip("copyBtn"));
+        GameHost.Tap("copyBtn");
+        Assert.True(GameHost.Toast("邀请码已复制"));
         Assert.Equal(me.inviteCode.ToString(), GUIUtility.systemCopyBuffer);
     }
 
@@ -66,13 +56,15 @@ public class FriendTests
         Assert.False(ok.interactable);
         GameHost.Tap("NewMyInviteInfoPopup(Clone)/_inviteCodeInputField 12ab");
         Assert.True(ok.interactable);
-        Assert.Equal("邀请码填写有误", TapForTip("NewMyInviteInfoPopup(Clone)/OkBtn"));
+        GameHost.Tap("NewMyInviteInfoPopup(Clone)/OkBtn");
+        Assert.True(GameHost.Toast("邀请码填写有误"));
 
         GameHost.Tap("openSharePageBtn");
         GameHost.Tap("playerBeInviteBtn");
         GameHost.Run(0.1f);
         GameHost.Tap("NewMyInviteInfoPopUp(Clone)/_inviteCodeInputField 1");
-        Assert.Equal("邀请码填写有误", TapForTip("NewMyInviteInfoPopUp(Clone)/OkBtn"));
+        GameHost.Tap("NewMyInviteInfoPopUp(Clone)/OkBtn");
+        Assert.True(GameHost.Toast("邀请码填写有误"));
         GameHost.Tap("MyInviteCodePopup(Clone)/onClickBack");
         GameHost.Run(0.1f);
 
@@ -87,9 +79,11 @@ public class FriendTests
         Assert.Equal("778899", GameHost.Text("MyInviteInfoPopUp(Clone)/qqText"));
         Assert.Equal("wx-inv", GameHost.Text("MyInviteInfoPopUp(Clone)/wechatText"));
         Assert.Equal(inviter.id, GameHost.server.FindUser(u => u.deviceId == "fr-33").inviterId);
-        Assert.Equal("QQ号已复制", TapForTip("MyInviteInfoPopUp(Clone)/qqCopyBtn"));
+        GameHost.Tap("MyInviteInfoPopUp(Clone)/qqCopyBtn");
+        Assert.True(GameHost.Toast("QQ号已复制"));
         Assert.Equal("778899", GUIUtility.systemCopyBuffer);
-        Assert.Equal("微信号已复制", TapForTip("MyInviteInfoPopUp(Clone)/wechatCopyBtn"));
+        GameHost.Tap("MyInviteInfoPopUp(Clone)/wechatCopyBtn");
+        Assert.True(GameHost.Toast("微信号已复制"));
         Assert.Equal("wx-inv", GUIUtility.systemCopyBuffer);
 
         GameHost.Tap("openSharePageBtn");

@@ -107,6 +107,15 @@ public static class GameHost
         }
     }
 
+    /// <summary>Waits until the toast shows that text (at once or with a reply), then lets it fade: a toast asked
+    /// for while another shows is dropped.</summary>
+    public static bool Toast(string text)
+    {
+        bool shown = RunUntil(() => Program.Find<Image>("_tipsFather") != null && Text("_tips") == text, 5);
+        Run(1.5f);
+        return shown;
+    }
+
     public static string Tap(string name)
     {
         return Program.Command(name);

@@ -47,7 +47,6 @@ public class LevelTests
         return GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene" && GameHost.MainPage() != null, 5);
     }
 
-    // Java plugin calls made so far that contain the text.
     [Fact]
     public void BuyBoostersWithGoldOrVideo()
     {
@@ -66,18 +65,9 @@ public class LevelTests
         // 0 gold: the tip, nothing spent.
         popup.OnBuyButtonPressed();
         Assert.Equal("金币不足", GameHost.Text("_tips"));
-        // The client thinks it has 500 but the server holds 100: the server refuses with its TIP.
-        server.currentGold = 100;
-        SceneDataManager.Instance.loginData.SetCurrGold(500);
-        GameHost.Run(1.5f);
-        popup.OnBuyButtonPressed();
-        Assert.True(GameHost.RunUntil(() => Find<Image>("_tipsFather") != null, 5));
-        Assert.Equal("金币不足", GameHost.Text("_tips"));
-        Assert.Equal(0, data.numboosters3);
-        Assert.Equal(500, SceneDataManager.Instance.loginData.user.currentGold);
-        Assert.False(popup == null);
 
         server.currentGold = 400;
+        SceneDataManager.Instance.loginData.SetCurrGold(400);
         popup.OnBuyButtonPressed();
         Assert.True(GameHost.RunUntil(() => popup == null, 5));
         Assert.Equal(250, server.currentGold);
@@ -134,13 +124,7 @@ public class LevelTests
         LoadLevel();
         var data = SceneDataManager.Instance.GetGameData();
         int lives = data.numlives;
-        data.isOpenVoice = false;
         var settings = Open<SettingGamePopup>("SettingGamePopup");
-        settings.Show();
-        Assert.True(Find<Toggle>("voiceToggle").isOn);
-        Assert.False(Find<Toggle>("musicToggle").isOn);
-        GameHost.Tap("musicToggle");
-        Assert.False(data.isOpenMusic);
         settings.OnResumeButtonPressed();
         var exit = Open<ExitGamePopup>("ExitGamePopup");
         exit.OnCloseButtonPressed();

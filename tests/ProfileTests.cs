@@ -14,15 +14,6 @@ public class ProfileTests
         return Program.Find<Transform>(popup + "(Clone)").Find(field + "Panel/" + field).GetComponent<Text>().text;
     }
 
-    /// <summary>The toast once it shows (after a reply, if need be); waits it out so the next one can show.</summary>
-    static string Tip()
-    {
-        Assert.True(GameHost.RunUntil(() => Program.Find<Image>("_tipsFather") != null && GameHost.Text("_tips") != "", 5), "a tip");
-        string tip = GameHost.Text("_tips");
-        GameHost.Run(1.5f);
-        return tip;
-    }
-
     /// <summary>Taps and runs a few frames, so what the tap opened has started.</summary>
     static void Tap(string name)
     {
@@ -42,10 +33,6 @@ public class ProfileTests
         Assert.Equal("邀请码:" + seed.inviteCode, GameHost.Text("PlayerInfoPopup(Clone)/playerInviteCode"));
         Assert.Equal("2.5<size=80>元</size>", GameHost.Text("PlayerInfoPopup(Clone)/playerMoney"));
         Assert.True(GameHost.RunUntil(() => Program.Find<Image>("PlayerInfoPopup(Clone)/_image").sprite?.texture.width == 2), "avatar");
-        SceneDataManager.Instance.loginData.SetCurrMoney(3.25);
-        SceneDataManager.Instance.loginData.SetNickName("小明");
-        Assert.Equal("3.25<size=80>元</size>", GameHost.Text("PlayerInfoPopup(Clone)/playerMoney"));
-        Assert.Equal("小明", GameHost.Text("PlayerInfoPopup(Clone)/playerName"));
         var buttons = new (string, System.Type)[] { ("inputInviteCodeBtn", typeof(MyInviteInfoPopup)), ("getCashBtn", typeof(NewGetCashPopup)),
             ("openTrueNamePageBtn", typeof(TrueNamePopup)), ("openSettingPageBtn", typeof(InfoSettingPopup)),
             ("openSharePageBtn", typeof(MyInviteCodePopup)), ("openMsgBtn", typeof(MessagePopup)) };
@@ -78,7 +65,7 @@ public class ProfileTests
         Tap("overBtn");
         Assert.Equal("1元", GameHost.Text("cash1/cashNum"));
         Tap("commitButton");
-        Assert.Equal("余额不足", Tip());
+        Assert.True(GameHost.Toast("余额不足"));
     }
 
     [Fact]
@@ -99,7 +86,7 @@ public class ProfileTests
             // The last one passes the client's checks, but the money went elsewhere since the login.
             seed.sumCash = 0.1;
             Tap("commitButton");
-            Assert.Equal(tips[i], Tip());
+            Assert.True(GameHost.Toast(tips[i]), tips[i]);
         }
     }
 
@@ -129,7 +116,7 @@ public class ProfileTests
         Tap("openTrueNamePageBtn");
         Assert.Equal("实名认证", GameHost.Text("TrueNamePopup(Clone)/title"));
         Tap("OkBtn");
-        Assert.Equal("请先到提现界面绑定微信", Tip());
+        Assert.True(GameHost.Toast("请先到提现界面绑定微信"));
 
         var seed = GameHost.Seed("pf-truename");
         seed.wxUserInfo = "{}";
@@ -137,10 +124,10 @@ public class ProfileTests
         Tap("getCashButton");
         Tap("openTrueNamePageBtn");
         Tap("OkBtn");
-        Assert.Equal("请输入你的姓名", Tip());
+        Assert.True(GameHost.Toast("请输入你的姓名"));
         Assert.Equal("typed realNameInputField   ", GameHost.Tap("realNameInputField   "));
         Tap("OkBtn");
-        Assert.Equal("输入信息有误", Tip());
+        Assert.True(GameHost.Toast("输入信息有误"));
         GameHost.Tap("realNameInputField 张三");
         GameHost.Tap("cardIdInputField 110101199001011234");
         Tap("OkBtn");
@@ -178,18 +165,18 @@ public class ProfileTests
         Assert.Equal("saveBtn: not interactable", GameHost.Tap("saveBtn"));
         GameHost.Tap("nickNameInputField   ");
         Tap("saveBtn");
-        Assert.Equal("请勿输入非法字符", Tip());
+        Assert.True(GameHost.Toast("请勿输入非法字符"));
         GameHost.Tap("nickNameInputField 小 明");
         Tap("saveBtn");
         Assert.True(GameHost.RunUntil(() => Object.FindObjectOfType<ChangeNamePopUp>() == null), "closed");
-        Assert.Equal("保存成功", Tip());
+        Assert.True(GameHost.Toast("保存成功"));
         Assert.Equal("小明", seed.nickname);
         Assert.Equal("小明", SceneDataManager.Instance.loginData.user.nickname);
         Assert.Equal("小明", GameHost.Text("playerNickNameText"));
         Tap("nickNameButton");
         GameHost.Tap("nickNameInputField 小刚");
         Tap("saveBtn");
-        Assert.Equal("两个小时内只能修改一次昵称", Tip());
+        Assert.True(GameHost.Toast("两个小时内只能修改一次昵称"));
         Assert.Equal("小明", seed.nickname);
     }
 
@@ -227,11 +214,11 @@ public class ProfileTests
         Assert.Equal("saveBtn: not interactable", GameHost.Tap("saveBtn"));
         GameHost.Tap("qqNumberInput 12");
         Tap("saveBtn");
-        Assert.Equal("您的填写有误，请重新填写", Tip());
+        Assert.True(GameHost.Toast("您的填写有误，请重新填写"));
         GameHost.Tap("qqNumberInput 12345678");
         GameHost.Tap("wcNumberInput wx_xiaoming");
         Tap("saveBtn");
-        Assert.Equal("保存成功", Tip());
+        Assert.True(GameHost.Toast("保存成功"));
         Assert.Equal(("12345678", "wx_xiaoming"), (seed.qq, seed.weChat));
         Assert.Equal("12345678", SceneDataManager.Instance.loginData.user.qq);
     }

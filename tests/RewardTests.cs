@@ -1,4 +1,3 @@
-using System;
 using DalnoRa.Core;
 using DalnoRa.Game.Common;
 using DalnoRa.Game.Popups;
@@ -7,6 +6,7 @@ using DalnoRa.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHost;
 
 public class RewardTests
 {
@@ -18,12 +18,6 @@ public class RewardTests
     static GCLogin Data
     {
         get { return SceneDataManager.Instance.loginData; }
-    }
-
-    /// <summary>Waits until the toast shows that text (a toast asked for while another shows is dropped).</summary>
-    static bool Toast(string text)
-    {
-        return GameHost.RunUntil(() => GameHost.Text("_tips") == text, 5);
     }
 
     [Fact]
@@ -239,20 +233,29 @@ public class RewardTests
     {
         var me = GameHost.Seed("rw-40");
         GameHost.Login("rw-40");
-        LevelScene.Instance.OpenPopup<GetRewardPopup>("Popups/GetRewardPopup", p => p.OnShow());
-        string text = GameHost.Text("GetRewardPopup(Clone)/amountText");
-        if (text.StartsWith("金币"))
+        GetRewardPopup popup = null;
+        LevelScene.Instance.OpenPopup<GetRewardPopup>("Popups/GetRewardPopup", p => popup = p);
+        GameData data = SceneDataManager.Instance.GetGameData();
+        int gold = 0, boosters = 0;
+        // The draw is random (gold weighs 30 of 100): show again until both branches have come up.
+        for (int i = 0; i < 100 && (gold == 0 || boosters == 0); i++)
         {
-            Assert.Equal("金币\n+50", text);
-            Assert.True(GameHost.RunUntil(() => Data.user.currentGold == 50));
-            Assert.Equal(50, me.currentGold);
+            popup.OnShow();
+            string text = GameHost.Text("GetRewardPopup(Clone)/amountText");
+            if (text.StartsWith("金币"))
+            {
+                Assert.Equal("金币\n+50", text);
+                gold += 50;
+                Assert.True(GameHost.RunUntil(() => Data.user.currentGold == gold));
+            }
+            else
+            {
+                Assert.EndsWith("\n+1", text);
+                Assert.Equal(++boosters, data.numboosters1 + data.numboosters2 + data.numboosters3 + data.numboosters4);
+            }
         }
-        else
-        {
-            GameData data = SceneDataManager.Instance.GetGameData();
-            Assert.EndsWith("\n+1", text);
-            Assert.Equal(1, data.numboosters1 + data.numboosters2 + data.numboosters3 + data.numboosters4);
-        }
+        Assert.True(gold > 0 && boosters > 0);
+        Assert.Equal(gold, me.currentGold);
     }
 
     [Fact]

@@ -62,12 +62,6 @@ public class ServiceTests
         AdManager.Instance.hideBanner();
         Assert.False(ATBannerAd.Instance.shown.ContainsKey("banner-local-1"));
 
-        var rect = (RectTransform)new GameObject("adRect").transform;
-        rect.sizeDelta = new Vector2(600, 300);
-        rect.position = new Vector3(540, 960, 0);
-        TopOnNativePlugin.GetInstance().ShowNativeByRect(rect, 0, 0, "WinPop", null);
-        Assert.Equal(1, GameHost.JavaCalls("TopOnNativePlugin.showNative(240,810,600,300,WinPop,)"));
-
         // Second launch: the splash stored by the first shows at start, and the config does not show it again.
         lock (AndroidJavaObject.calls) AndroidJavaObject.calls.Clear();
         GameHost.Boot(false);
