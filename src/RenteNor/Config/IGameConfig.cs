@@ -1,4 +1,3 @@
-// The game's own game config interface (missing from the sources).
 namespace RenteNor.Config
 {
     public interface IGameConfig
@@ -11,6 +10,5 @@ namespace RenteNor.Config
         bool shouldPreLoadBeforeCheck();
         bool shouldOpenErrorReport();
         bool shouldOpenDataTracker();
-        bool shouldOpenDataTrackerBase();
     }
 }

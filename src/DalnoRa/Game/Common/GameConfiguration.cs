@@ -1,12 +1,10 @@
-// The game's own level-game settings, missing from the sources; written from their callers.
 using System;
 using System.Collections.Generic;
 
 namespace DalnoRa.Game.Common
 {
     /// <summary>
-    /// Lives and booster-shop settings. Read from Resources "game_configuration" when present,
-    /// otherwise these defaults apply.
+    /// Lives and booster-shop settings.
     /// </summary>
     [Serializable]
     public class GameConfiguration
