@@ -76,7 +76,9 @@ public static class Program
                 + "\n_mainMenuToggleItem/_toggle.isOn = true",
             "MainPage\nwheelObj -> LevelScene.OpenWheelPopup",
             "RankPage\nRankPage.active = false" + Tabs("tabs", "starMenuToggleItem", "goldMenuToggleItem", "levelMenuToggleItem"),
-            "FriendPage\npageList = 4\nFriendPage.active = false\npageList1.active = false\npageList2.active = false\npageList3.active = false"
+            // The stage table's rows are found in FriendPage.Start, and the first OpenPage(0) leaves the pages as they
+            // are: the rules page is active when the friend page first opens (page 0 covers it in the game).
+            "FriendPage\npageList = 4\nFriendPage.active = false\npageList1.active = false\npageList2.active = false"
                 + Tabs("tabs", "friend1MenuToggleItem", "friend2MenuToggleItem", "friend3MenuToggleItem")
                 + In("pageList0", "openInviteRecord", "friendHeadIcon1", "friendHeadIcon2", "inviteFriendButton", "openTravelGroupRule",
                     "openTravelGroupIncomeDetail", "openGlobalExplain", "openIncomeExplain", "friendCountText", "friendTotalMoney",

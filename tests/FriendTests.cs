@@ -128,7 +128,7 @@ public class FriendTests
         Assert.Equal(shares + 2, WeChatComponent.Instance.shareCount);
         Assert.NotNull(Program.Find<Button>("leftButton"));
 
-        GameHost.Tap("closeButton");
+        GameHost.Tap("SharePopup(Clone)/closeButton");
         GameHost.Run(0.1f);
         SceneDataManager.Instance.LoginFailHandle();
         GameHost.Tap("inviteFriendBtn");
@@ -194,11 +194,13 @@ public class FriendTests
             .Select(i => i.GetComponentsInChildren<Text>().First(t => t.name == "money").text);
         Assert.Equal(new[] { "￥1.25", "￥0.5" }, money);
 
+        GameHost.Tap("page3BackBtn");
         GameHost.Tap("openTravelGroupRule");
         Assert.Equal("第五阶段", GameHost.Text("row5/title"));
         Assert.Equal("1000", GameHost.Text("row5/goal"));
         Assert.Equal("×3", GameHost.Text("row5/beiLv"));
 
+        GameHost.Tap("page4BackBtn");
         GameHost.Tap("openGlobalExplain");
         Assert.Equal("当前总收益说明", GameHost.Text("TipsPopUp(Clone)/title"));
         GameHost.Tap("openIncomeExplain");

@@ -240,9 +240,8 @@ public class LoginTests
         GameHost.Tap("_friendMenuToggleItem/_toggle");
         Assert.True(Object.FindObjectOfType<FriendPage>().gameObject.activeSelf);
         Assert.Null(GameObject.Find("offineLineTips"));
-        GameHost.Tap("_friendMenuToggleItem/_toggle");
-        Assert.Null(Object.FindObjectOfType<FriendPage>());
         GameHost.Tap("_rankMenuToggleItem/_toggle");
+        Assert.Null(Object.FindObjectOfType<FriendPage>());
         Assert.True(Object.FindObjectOfType<RankPage>().gameObject.activeSelf);
     }
 

@@ -8,12 +8,6 @@ using Xunit;
 
 public class ProfileTests
 {
-    /// <summary>The text of the popup's own field of that name (filled fields sit in "field/fieldPanel").</summary>
-    static string Field(string popup, string field)
-    {
-        return Program.Find<Transform>(popup + "(Clone)").Find(field + "Panel/" + field).GetComponent<Text>().text;
-    }
-
     /// <summary>Taps and runs a few frames, so what the tap opened has started.</summary>
     static void Tap(string name)
     {
@@ -58,8 +52,8 @@ public class ProfileTests
         Assert.Equal("1元", GameHost.Text("cash1/cashNum"));
         Tap("commitButton");
         Assert.True(GameHost.RunUntil(() => Program.Find<Transform>("successPage") != null), "success page");
-        Assert.Equal("1元", Field("NewGetCashPopup", "cashNum"));
-        Assert.Equal("0.03", Field("NewGetCashPopup", "shouXuNum"));
+        Assert.Equal("1元", GameHost.Text("successPage/cashNum"));
+        Assert.Equal("0.03", GameHost.Text("successPage/shouXuNum"));
         Assert.Equal("0.5", GameHost.Text("LevelScene/playerMoneyPanel/playerMoney"));
         Assert.Equal((0.5, 1), (seed.sumCash, seed.cashCount));
         Tap("overBtn");
@@ -191,7 +185,7 @@ public class ProfileTests
         Assert.Equal("toggled fatherCanSeeToggle off", GameHost.Tap("fatherCanSeeToggle"));
         GameHost.Tap("friendCanSeeToggle");
         Assert.Equal("toggled friendCanSeeToggle on", GameHost.Tap("friendCanSeeToggle"));
-        Object.FindObjectOfType<PrivateSettingPopUp>().Close();
+        GameHost.Tap("PrivateSettingPopUp(Clone)/closeButton");
         Assert.True(SceneDataManager.Instance.loginData.user.hideToInviter);
         Assert.True(GameHost.RunUntil(() => seed.hideToInviter), "server hides from inviter");
         GameHost.Run(0.5f);

@@ -27,9 +27,8 @@ public class RewardTests
         Assert.Equal("1", GameHost.Text("levelNum"));
         // No Levels files are shipped, so level 1 lies past gameMaxLevel: a faker level.
         Assert.Equal("tapped levelButton", GameHost.Tap("levelButton"));
-        var start = UnityEngine.Object.FindObjectOfType<StartGamePopup>();
         Assert.Equal("1", GameHost.Text("NewStartGamePopup(Clone)/levelText"));
-        start.Close();
+        GameHost.Tap("NewStartGamePopup(Clone)/closeButton");
         // A level counted as real whose Levels/1 file is missing: error 101.
         PuzzleMatchManager.Instance.gameMaxLevel = 1;
         GameHost.Tap("levelButton");
@@ -142,25 +141,24 @@ public class RewardTests
         me.surplusTurntableNum = 2;
         GameHost.Login("rw-18");
         Assert.True(Find<Image>("wheelRedTips").enabled);
-        LevelScene.Instance.OpenWheelPopup();
-        var wheel = UnityEngine.Object.FindObjectOfType<WheelPopUp>();
+        GameHost.Tap("wheelObj");
         Assert.Equal("剩余次数:2/10", GameHost.Text("countText"));
         Assert.NotNull(Find<Transform>("noADIcon"));
-        wheel.OnTurnWheelHandle();
-        Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips").StartsWith("恭喜你获得")));
+        GameHost.Tap("turnWheelButton");
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips")?.StartsWith("恭喜你获得") == true));
         Assert.Equal("剩余次数:1/10", GameHost.Text("countText"));
         Assert.Equal(0, me.totalAdCount);
         Assert.Equal(me.sumCash.ToString(), GameHost.Text("playerMoney"));
         // The second spin needs the rewarded video first.
         Assert.NotNull(Find<Transform>("haveADIcon"));
         GameHost.Run(3);
-        wheel.OnTurnWheelHandle();
+        GameHost.Tap("turnWheelButton");
         Assert.True(GameHost.RunUntil(() => GameHost.Text("countText") == "剩余次数:0/10"));
         Assert.True(GameHost.RunUntil(() => me.totalAdCount == 1));
         GameHost.Run(4);
-        wheel.OnTurnWheelHandle();
+        GameHost.Tap("turnWheelButton");
         Assert.True(Toast("今日转盘次数已用尽"));
-        wheel.OnClose();
+        GameHost.Tap("WheelPopUp(Clone)/closeButton");
         Assert.False(Find<Image>("wheelRedTips").enabled);
     }
 
@@ -172,21 +170,19 @@ public class RewardTests
         me.sumCash = 2;
         me.todayRedAdNum = 29;
         GameHost.Login("rw-19");
-        var red = RedEnvelopeManager.Instance;
-        Assert.NotNull(Find<Transform>("getAD"));
-        red.GetADHandler();
+        GameHost.Tap("getAD");
         Assert.NotNull(Find<Transform>("waitOpen"));
-        red.OpenRedEnvelope();
-        red.OpenRedEnvelope();
-        Assert.True(GameHost.RunUntil(() => GameHost.Text("currRedNum") != ""));
+        GameHost.Tap("openButton");
+        GameHost.Tap("openButton");
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("currRedNum") != null));
         Assert.Equal(1, me.sumRedAdNum);
         Assert.True(GameHost.RunUntil(() => me.totalAdCount == 1));
         Assert.Equal("余额：" + me.sumCash + "元", GameHost.Text("allRedNum"));
         Assert.Null(Find<Transform>("getAD"));
         Assert.NotNull(Find<Transform>("getCash"));
         // The 31st envelope today is an isIndulge reply; with no GameScene it is still shown.
-        red.GetADHandler();
-        red.OpenRedEnvelope();
+        RedEnvelopeManager.Instance.GetADHandler();
+        GameHost.Tap("openButton");
         Assert.True(GameHost.RunUntil(() => GameHost.Text("currRedNum") == "0.01元"));
         Assert.Equal("余额：" + me.sumCash + "元", GameHost.Text("allRedNum"));
     }
@@ -194,21 +190,22 @@ public class RewardTests
     [Fact]
     public void AccountFormChecksNameAccountAndPhone()
     {
+        GameHost.Seed("rw-20").lastRedAdTime = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         GameHost.Login("rw-20");
         var red = RedEnvelopeManager.Instance;
-        red.ShowFillInfo();
-        Assert.NotNull(Find<Transform>("fillInfo"));
-        red.OnSubInfoHandle();
+        GameHost.Tap("getCash");
+        GameHost.Tap("fillInfoBtn");
+        GameHost.Tap("subInfoBtn");
         Assert.True(Toast("请输入姓名"));
         GameHost.Tap("nameInput 张三");
         GameHost.Tap("acountInput pay@example.com");
         GameHost.Tap("phoneInput 1380013800");
         GameHost.Run(3);
-        red.OnSubInfoHandle();
+        GameHost.Tap("subInfoBtn");
         Assert.True(Toast("请输入正确的手机号"));
         Assert.False(red.isHaveSub);
         GameHost.Tap("phoneInput 13800138000");
-        red.OnSubInfoHandle();
+        GameHost.Tap("subInfoBtn");
         Assert.True(red.isHaveSub);
     }
 
@@ -216,14 +213,13 @@ public class RewardTests
     public void GrandPrizePopupFloatsTipAndCloses()
     {
         GameHost.Login("rw-21");
-        LevelScene.Instance.OnCashButtonPressed();
-        var popup = UnityEngine.Object.FindObjectOfType<GetCashPopup>();
+        GameHost.Tap("cashButton");
         Assert.Contains("1000</size></color>元", GameHost.Text("GetCashPopup(Clone)/desc"));
-        popup.ShowTips();
+        GameHost.Tap("tipsButton");
         Assert.NotNull(Find<Transform>("GetCashPopup(Clone)/tips"));
         GameHost.Run(1.6f);
         Assert.Null(Find<Transform>("GetCashPopup(Clone)/tips"));
-        popup.OnClose();
+        GameHost.Tap("GetCashPopup(Clone)/closeButton");
         GameHost.Run(0.1f);
         Assert.Null(UnityEngine.Object.FindObjectOfType<GetCashPopup>());
     }

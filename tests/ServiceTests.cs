@@ -86,7 +86,7 @@ public class ServiceTests
         using (var requests = new Requests())
         {
             GameHost.Tap("_rankMenuToggleItem/_toggle");
-            GameHost.Tap("_rankMenuToggleItem/_toggle");
+            GameHost.Tap("_mainMenuToggleItem/_toggle");
             Config().openDataTracker = true;
             GameHost.Tap("_rankMenuToggleItem/_toggle");
             Assert.True(GameHost.RunUntil(() => requests.Count("Event:") > 0, 5));
@@ -135,12 +135,12 @@ public class ServiceTests
         Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "HomeScene" && !overlay.activeInHierarchy, 5));
         Assert.False(second);
 
-        PuzzleTransition.Instance.OpenPolicyUrl();
+        GameHost.Tap("policyButton");
         Assert.Equal("http://www.studio.example/privacy/paopao.html", Application.lastOpenedURL);
-        PuzzleTransition.Instance.StartGame();
+        GameHost.Tap("startGame");
         Assert.Equal("请先同意隐私政策", GameHost.Text("_tips"));
         Program.Find<Toggle>("confirmPoricy").isOn = true;
-        PuzzleTransition.Instance.StartGame();
+        GameHost.Tap("startGame");
         Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene", 5));
     }
 
