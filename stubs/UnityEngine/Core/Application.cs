@@ -113,9 +113,9 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        // Stable per machine: the MD5 of the machine name, as 32 hex digits like Android's id.
+        // Stable per install (machine and data folder), as 32 hex digits like Android's id: another clone is another device.
         public static string deviceUniqueIdentifier =>
-            Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
+            Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + Application.persistentDataPath))).ToLowerInvariant();
 
         public static string deviceModel => Environment.MachineName;
         public static string operatingSystem => RuntimeInformation.OSDescription;
