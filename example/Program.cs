@@ -72,8 +72,8 @@ public static class Program
                 + "\nstartGame -> StartGame\nstartGame/policyButton -> OpenPolicyUrl");
         SceneManager.AddBuildScene("LevelScene",
             "DalnoRa.Game.Scenes.LevelScene\nCanvas\ncashButton -> OnCashButtonPressed\nbackButton -> OnBackButton",
-            "Camera", "PageManager\noffineLineTips/offineLineText:\noffineLineTips.active = false" + Tabs("tabs", "_mainMenuToggleItem", "_rankMenuToggleItem", "_friendMenuToggleItem")
-                + "\n_mainMenuToggleItem/_toggle.isOn = true",
+            "Camera", "PageManager\noffineLineTips/offineLineText:\noffineLineTips.active = false\n_mainMenuToggleItem/_toggle.isOn = true"
+                + Tabs("tabs", "_mainMenuToggleItem", "_rankMenuToggleItem", "_friendMenuToggleItem"),
             "MainPage\nwheelObj -> LevelScene.OpenWheelPopup",
             "RankPage\nRankPage.active = false" + Tabs("tabs", "starMenuToggleItem", "goldMenuToggleItem", "levelMenuToggleItem"),
             // The stage table's rows are found in FriendPage.Start, and the first OpenPage(0) leaves the pages as they

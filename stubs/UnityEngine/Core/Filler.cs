@@ -75,7 +75,8 @@ namespace UnityEngine
                 object owner = go.components.FirstOrDefault(c => Member(c.GetType(), left[1]) != null)
                     ?? throw new ArgumentException("No component with member for: " + line);
                 for (int i = 1; i < left.Length - 1; i++)
-                    owner = owner is IList list ? list[int.Parse(left[i])] : Member(owner.GetType(), left[i]) is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)Member(owner.GetType(), left[i])).GetValue(owner);
+                    owner = owner is IList list ? list[int.Parse(left[i])] : Member(owner.GetType(), left[i]) is FieldInfo f ? f.GetValue(owner)
+                        : ((PropertyInfo)Member(owner.GetType(), left[i])).GetValue(owner);
                 var member = Member(owner.GetType(), left[left.Length - 1]);
                 Type t = member is FieldInfo mf ? mf.FieldType : ((PropertyInfo)member).PropertyType;
                 object v = t == typeof(GameObject) ? ChildAt(root, value) : typeof(Component).IsAssignableFrom(t) ? ChildAt(root, value).GetComponent(t)
