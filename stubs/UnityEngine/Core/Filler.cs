@@ -60,7 +60,7 @@ namespace UnityEngine
                 string name = call.Substring(dot + 1);
                 var target = owners.FirstOrDefault(c => c.GetType().GetMethod(name, Type.EmptyTypes) != null)
                     ?? throw new ArgumentException("No component with a public method for: " + line);
-                button.onClick.AddListener((Events.UnityAction)Delegate.CreateDelegate(typeof(Events.UnityAction), target, target.GetType().GetMethod(name, Type.EmptyTypes)));
+                button.onClick.AddListener((Events.UnityAction)Delegate.CreateDelegate(typeof(Events.UnityAction), target, name));
             }
             else if (eq > 0)
             {
@@ -75,8 +75,10 @@ namespace UnityEngine
                 object owner = go.components.FirstOrDefault(c => Member(c.GetType(), left[1]) != null)
                     ?? throw new ArgumentException("No component with member for: " + line);
                 for (int i = 1; i < left.Length - 1; i++)
-                    owner = owner is IList list ? list[int.Parse(left[i])] : Member(owner.GetType(), left[i]) is FieldInfo f ? f.GetValue(owner)
-                        : ((PropertyInfo)Member(owner.GetType(), left[i])).GetValue(owner);
+                {
+                    var m = owner is IList ? null : Member(owner.GetType(), left[i]);
+                    owner = m is FieldInfo f ? f.GetValue(owner) : m is PropertyInfo p ? p.GetValue(owner) : ((IList)owner)[int.Parse(left[i])];
+                }
                 var member = Member(owner.GetType(), left[left.Length - 1]);
                 Type t = member is FieldInfo mf ? mf.FieldType : ((PropertyInfo)member).PropertyType;
                 object v = t == typeof(GameObject) ? ChildAt(root, value) : typeof(Component).IsAssignableFrom(t) ? ChildAt(root, value).GetComponent(t)
