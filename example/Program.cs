@@ -64,7 +64,7 @@ public static class Program
     {
         string server = ServerUrl();
         SceneManager.AddBuildScene("LoginScene",
-            "LoginSceneManager", "GameConfigManager", "SceneDataManager\nrankNumImg = 3\nwxIconList = 8",
+            "LoginSceneManager" + In("loginProgressPanel", "loginPorgressText"), "GameConfigManager", "SceneDataManager\nrankNumImg = 3\nwxIconList = 8",
             "PuzzleNetManager\nServerDatas = 2\nPuzzleNetManager.ServerDatas.0.serverId = 正式服\nPuzzleNetManager.ServerDatas.0.serverUrl = " + server
                 + "\nPuzzleNetManager.ServerDatas.1.serverId = 测试服\nPuzzleNetManager.ServerDatas.1.serverUrl = " + server,
             "TipsManager\n_tipsFather/_tips:\n_tipsFather.active = false", "RewardManager\ndaoJuSpirte = 4",
@@ -73,8 +73,10 @@ public static class Program
         SceneManager.AddBuildScene("LevelScene",
             "DalnoRa.Game.Scenes.LevelScene\nCanvas\ncashButton -> OnCashButtonPressed\nbackButton -> OnBackButton",
             "Camera", "PageManager\noffineLineTips/offineLineText:\noffineLineTips.active = false\n_mainMenuToggleItem/_toggle.isOn = true"
-                + Tabs("tabs", "_mainMenuToggleItem", "_rankMenuToggleItem", "_friendMenuToggleItem"),
-            "MainPage\nwheelObj -> LevelScene.OpenWheelPopup",
+                + Tabs("tabs", "_mainMenuToggleItem", "_rankMenuToggleItem", "_friendMenuToggleItem")
+                + In("_mainMenuToggleItemPanel", "_rankMenuToggleItem", "_friendMenuToggleItem"),
+            "MainPage\nwheelObj -> LevelScene.OpenWheelPopup" + In("boxBtnObj", "boxBtn", "boxProgressText")
+                + In("onlineBtnPanel", "onlineProgressText", "onlineRightGet"),
             "RankPage\nRankPage.active = false" + Tabs("tabs", "starMenuToggleItem", "goldMenuToggleItem", "levelMenuToggleItem"),
             // The stage table's rows are found in FriendPage.Start, and the first OpenPage(0) leaves the pages as they
             // are: the rules page is active when the friend page first opens (page 0 covers it in the game).
@@ -190,7 +192,7 @@ public static class Program
                      .Concat(UnityEngine.Object.FindObjectsOfType<Button>()).Concat(UnityEngine.Object.FindObjectsOfType<Toggle>())
                      .Concat(UnityEngine.Object.FindObjectsOfType<InputField>()).Concat(UnityEngine.Object.FindObjectsOfType<Dropdown>()))
         {
-            if (!c.gameObject.activeInHierarchy) continue;
+            if (!c.gameObject.activeInHierarchy || c is Text { enabled: false }) continue;
             string path = c.gameObject.name;
             for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
             string what = c is Text text ? "Text \"" + text.text + "\"" : c is Toggle tg ? "Toggle " + (tg.isOn ? "on" : "off")

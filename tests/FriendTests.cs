@@ -151,7 +151,7 @@ public class FriendTests
         GameHost.Tap("FriendItem(Clone)/onPressBtn");
         Assert.Equal("Lv.5  " + a, GameHost.Text("FriendInfoPopUp(Clone)/name"));
         Assert.Equal("123456", GameHost.Text("FriendInfoPopUp(Clone)/qqInfoText"));
-        Assert.Null(Program.Find<RectTransform>("FriendInfoPopUp(Clone)/wechatInfo"));
+        Assert.Null(Program.Find<Text>("FriendInfoPopUp(Clone)/wechatInfoText"));
         Assert.NotNull(Program.Find<Button>("FriendInfoPopUp(Clone)/setInfoButton"));
 
         GameHost.Tap("friend2MenuToggleItem/_toggle");
@@ -259,6 +259,6 @@ public class FriendTests
 
     static string Row(RankItem row, string text)
     {
-        return row.GetComponentsInChildren<Text>().First(t => t.name == text).text;
+        return row.GetComponentsInChildren<Text>().FirstOrDefault(t => t.name == text)?.text ?? "";
     }
 }

@@ -50,6 +50,9 @@ public class ProfileTests
         Tap("getCashBtn");
         Assert.Equal("<size=48>¥</size>1.5", GameHost.Text("playerMoneyNum"));
         Assert.Equal("1元", GameHost.Text("cash1/cashNum"));
+        GameHost.Tap("cash2/toggle");
+        GameHost.Tap("cash1/toggle");
+        Assert.False(Program.Find<Toggle>("cash2/toggle").isOn);
         Tap("commitButton");
         Assert.True(GameHost.RunUntil(() => Program.Find<Transform>("successPage") != null), "success page");
         Assert.Equal("1元", GameHost.Text("successPage/cashNum"));
