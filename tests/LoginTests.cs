@@ -279,8 +279,8 @@ public class LoginTests
         GameHost.Run(61);
         Assert.True(GameHost.RunUntil(() => GameHost.Text("offineLineText") == "好友给你赚了<color=#FF0000>1.50元</color>"));
         me.pendingFriendMoney = 0.7;
-        GameHost.Run(61);
-        Assert.True(GameHost.RunUntil(() => GameHost.Text("PaoMaDengManager/tips") == "您的好友帮您赚取了0.70元！"));
+        // The marquee shows for 4 s only, so the next ping (within 61 s) is awaited frame by frame.
+        Assert.True(GameHost.RunUntil(() => GameHost.Text("PaoMaDengManager/tips") == "您的好友帮您赚取了0.70元！", 60));
     }
 
     // Job 47: a toast fades out after about 1.3 s, and one asked for meanwhile is dropped.
