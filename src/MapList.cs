@@ -111,7 +111,7 @@ public class MapList : MonoBehaviour
     {
         if (maxLevel % mapPrefabList.Length != 0)
         {
-            maxLevel += maxLevel % mapPrefabList.Length;
+            maxLevel += mapPrefabList.Length - maxLevel % mapPrefabList.Length;
         }
         currMaxLevel = 1;
         // Pages are always added in whole rounds of every prefab. With 3 prefabs of 15 levels and
@@ -168,9 +168,9 @@ public class MapList : MonoBehaviour
         {
             for (int i = 0; i < mapPrefabList.Length; i++)
             {
-                realMapIndex = i;
+                realMapIndex = (i + 1) % mapPrefabList.Length;
                 int sumLevelNum = GetMapListItem(i).GetComponentsInChildren<LevelButton>().Length;
-                tmp += sumLevelNum;
+                tmp += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
                 nowRealMapLevel -= sumLevelNum;
                 pagerIndex++;
                 if(tmp >= nowLevel)
@@ -208,9 +208,9 @@ public class MapList : MonoBehaviour
         {
             for (int i = 0; i < mapPrefabList.Length; i++)
             {
-                realMapIndex = i;
+                realMapIndex = (i + 1) % mapPrefabList.Length;
                 int sumLevelNum = GetMapListItem(i).GetComponentsInChildren<LevelButton>().Length;
-                tmp += sumLevelNum;
+                tmp += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
                 nowRealMapLevel -= sumLevelNum;
                 pagerIndex++;
                 if (tmp >= nowLevel)
@@ -447,11 +447,11 @@ public class MapListItemManager
 
     public void ClearPartList(int startIndex, int overIndex)
     {
-        // Walks backwards so removing an entry does not skip the next one. Both bounds here are
-        // inclusive.
+        // Walks backwards so removing an entry does not skip the next one. The range is
+        // end-exclusive, as in RenderList.
         for (int i = listItems.Count - 1; i >= 0; i--)
         {
-            if (listItems[i].listData.index < startIndex || listItems[i].listData.index > overIndex)
+            if (listItems[i].listData.index < startIndex || listItems[i].listData.index >= overIndex)
             {
                 MapList.Instance.RecycleItem(listItems[i]);
                 listItems.Remove(listItems[i]);

@@ -148,10 +148,12 @@ public class RankPage : MonoBehaviour, IPage
                     new CGRank(2).SendMessage(5000).AddMessageEvent((data) => {
                         var res = data as GCRank;
                         // The list is replaced before OpenControl so the item callbacks index into
-                        // the new data. The timestamp and cache are updated only after the reply
+                        // the new data; a reply that comes after another tab was chosen only fills
+                        // the cache. The timestamp and cache are updated only after the reply
                         // arrives.
                         starList = res.rankList;
-                        uisc.OpenControl(temp, starList.Count, itemHeight, UpdateStarRankInfo);
+                        if (currChose == 1)
+                            uisc.OpenControl(temp, starList.Count, itemHeight, UpdateStarRankInfo);
                         getStarRankTime = DateTime.Now;
                         SaveRankData(2, res);
                     });
@@ -170,7 +172,8 @@ public class RankPage : MonoBehaviour, IPage
                     new CGRank(1).SendMessage(5000).AddMessageEvent((data) => {
                         var res = data as GCRank;
                         goldList = res.rankList;
-                        uisc.OpenControl(temp, goldList.Count, itemHeight, UpdateGoldRankInfo);
+                        if (currChose == 2)
+                            uisc.OpenControl(temp, goldList.Count, itemHeight, UpdateGoldRankInfo);
                         getGoldRankTime = DateTime.Now;
                         SaveRankData(1, res);
                     });
@@ -191,7 +194,8 @@ public class RankPage : MonoBehaviour, IPage
                     new CGRank(3).SendMessage(5000).AddMessageEvent((data) => {
                         var res = data as GCRank;
                         levelList = res.rankList;
-                        uisc.OpenControl(temp, levelList.Count, itemHeight, UpdateLevelRankInfo);
+                        if (currChose == 3)
+                            uisc.OpenControl(temp, levelList.Count, itemHeight, UpdateLevelRankInfo);
                         getLevelRankTime = DateTime.Now;
                         SaveRankData(3, res);
                     });

@@ -131,6 +131,7 @@ public class RedEnvelopeManager : MonoBehaviour
         // When logged out, only the no-packet entry button is shown.
         if (SceneDataManager.Instance.loginState != LoginState.HaveLogin)
         {
+            getAD.SetActive(false);
             getCash.SetActive(true);
         }
         else
@@ -486,7 +487,7 @@ public class RedEnvelopeManager : MonoBehaviour
     }
     public void CloseCashRecord()
     {
-        ObjShowAnim(cashTipsObj, false).OnComplete(() => { cashRecord.SetActive(false); });
+        ObjShowAnim(cashRecord.transform, false).OnComplete(() => { cashRecord.SetActive(false); });
     }
 
     #endregion 

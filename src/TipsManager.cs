@@ -51,9 +51,9 @@ public class TipsManager : MonoBehaviour
         _tipsFather.DOFade(0,0);
         _tips.DOFade(0,0);
         _tips.text = s;
-        var f = _tips.fontSize;
+        var f = s.Length * _tips.fontSize;
         var t = 100;
-        while (s.Length * f > _tipsFather.rectTransform.rect.width)
+        while (f > _tipsFather.rectTransform.rect.width)
         {
             f -= 900;
             t *= 2;

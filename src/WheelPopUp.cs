@@ -122,8 +122,9 @@ public class WheelPopUp : DalnoRa.Core.Popup
     public void ResetPos()
     {
         // Resets the wheel to the last sector. After ResetPos, lastResult is -1, so a second call
-        // before a spin would index out of range.
-        Wheel.transform.eulerAngles = new Vector3(0,0,rotateEulers[lastResult]);
+        // before a spin leaves the wheel where it is.
+        if (lastResult >= 0)
+            Wheel.transform.eulerAngles = new Vector3(0,0,rotateEulers[lastResult]);
         lastResult = -1;
     }
 
@@ -180,8 +181,8 @@ public class WheelPopUp : DalnoRa.Core.Popup
         {
             lastResult = 7;
         }
-        // Three full turns plus the target. For example, result index 2 gives -1080+90 = -990.
-        finalAngle = -1080 - rotateEulers[lastResult];//-1080(-360*3) + -结果的角度
+        // Three full turns plus the target. For example, result index 3 gives -1080-135 = -1215.
+        finalAngle = -1080 + rotateEulers[lastResult];//-1080(-360*3) + 结果的角度
         Debug.Log(finalAngle);
         rotateTimer = 0;
         isStart = true;

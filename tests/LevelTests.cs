@@ -251,8 +251,10 @@ public class LevelTests
         var map = Object.FindObjectOfType<MapScrollRect>();
         // In the scene the pages sit in the scroll content.
         for (int p = 0; p < 3; p++) GameObject.Find("mapPrefabList" + p).transform.SetParent(map.content, false);
-        MapList.Instance.CreatList(7);
+        // Eight levels round up to nine: one round of the three pages, the last one masked.
+        MapList.Instance.CreatList(8);
         GameHost.Run(0.1f);
+        Assert.Equal(3 * 1920f, map.content.sizeDelta.y);
         // Pages 0 and 1 fill the view; page 2 is not drawn yet.
         Assert.Equal(new[] { 0, 0, 0, 1, 2, 3, 4, 5, 6 }, map.content.GetComponentsInChildren<LevelButton>().Select(b => b.numLevel).OrderBy(n => n));
         Assert.Equal("4", GameHost.Text("1/button1/numLevelText"));
@@ -273,6 +275,38 @@ public class LevelTests
         Assert.True(map.vertical);
         float target = Find<LevelButton>("1/button2").transform.position.y + 0.8f;
         Assert.InRange(avatar.transform.position.y, target - 0.01f, target + 20.01f);
+    }
+
+    [Fact]
+    public void LevelMapOfUnevenPagesScrollsToLevel()
+    {
+        GameHost.Boot();
+        LoadLevel();
+        var map = Object.FindObjectOfType<MapScrollRect>();
+        var pages = Enumerable.Range(0, 3).Select(p => GameObject.Find("mapPrefabList" + p)).ToArray();
+        foreach (var page in pages) page.transform.SetParent(map.content, false);
+        // Pages of 3, 4 and 3 levels: levels 1-3, 4-7, 8-10, then 11-13, 14-17, 18-20.
+        Object.Instantiate(pages[0].GetComponentInChildren<LevelButton>().gameObject, pages[1].transform);
+        MapList.Instance.CreatList(12);
+        GameHost.Run(0.1f);
+        // Level 6 is the third of page 1's four: 1920 + (3 - 2) * 480.
+        MapList.Instance.StartListAtLevel(6, 0, false, false);
+        GameHost.Run(0.1f);
+        Assert.Equal(-2400f, map.content.localPosition.y, 1);
+        // Level 16, the third of page 4: pages 3 to 5 are drawn.
+        MapList.Instance.JumpLevel(16, 16, false, false);
+        GameHost.Run(0.1f);
+        Assert.Equal(-8160f, map.content.localPosition.y, 1);
+        Assert.Equal("5", pages[2].name);
+        // Scrolled back a page, page 5's object draws page 2; scrolled forward again, it draws page 5 again.
+        map.content.localPosition = new Vector3(0, -5760, 0);
+        GameHost.Run(0.1f);
+        Assert.Equal("2", pages[2].name);
+        map.content.localPosition = new Vector3(0, -8160, 0);
+        GameHost.Run(0.1f);
+        Assert.Equal("5", pages[2].name);
+        Assert.Equal(5 * 1920f, pages[2].transform.localPosition.y);
+        Assert.True(Find<Image>("5/Mask").enabled);
     }
 
     [Fact]

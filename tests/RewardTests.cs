@@ -144,8 +144,16 @@ public class RewardTests
         GameHost.Tap("wheelObj");
         Assert.Equal("剩余次数:2/10", GameHost.Text("countText"));
         Assert.NotNull(Find<Transform>("noADIcon"));
+        // The wheel stops on the sector (45° apart, turning clockwise) of the reward granted.
+        void StopsOnReward()
+        {
+            var wheel = Find<Transform>("Wheel");
+            int sector = Mathf.RoundToInt((360 - wheel.eulerAngles.z) / 45) % 8;
+            Assert.EndsWith(wheel.GetComponentsInChildren<WheelData>()[sector].rewardDesc.text, GameHost.Text("_tips"));
+        }
         GameHost.Tap("turnWheelButton");
         Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips")?.StartsWith("恭喜你获得") == true));
+        StopsOnReward();
         Assert.Equal("剩余次数:1/10", GameHost.Text("countText"));
         Assert.Equal(0, me.totalAdCount);
         Assert.Equal(me.sumCash.ToString(), GameHost.Text("playerMoney"));
@@ -154,6 +162,7 @@ public class RewardTests
         GameHost.Run(3);
         GameHost.Tap("turnWheelButton");
         Assert.True(GameHost.RunUntil(() => GameHost.Text("countText") == "剩余次数:0/10"));
+        StopsOnReward();
         Assert.True(GameHost.RunUntil(() => me.totalAdCount == 1));
         GameHost.Run(4);
         GameHost.Tap("turnWheelButton");
