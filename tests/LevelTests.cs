@@ -438,6 +438,7 @@ public class LevelTests
         var values = new Dictionary<string, object> { { "level", 5 }, { "isNew", false } };
         Assert.True(NewLogic.eval.EvalUtils.EvalExpression("level > 3 && !isNew", values));
         Assert.False(NewLogic.eval.EvalUtils.EvalExpression("level > 6 || isNew", values));
+        Assert.True(NewLogic.eval.EvalUtils.EvalExpression("level!=3&&!isNew", values));
         Assert.Throws<EvaluateException>(() => NewLogic.eval.EvalUtils.EvalExpression("level > 3 && missing", values));
 
         GameHost.Boot();

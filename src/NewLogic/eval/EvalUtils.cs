@@ -15,9 +15,10 @@ namespace NewLogic.eval
         public static bool EvalExpression(string expression, Dictionary<String, object> values)
         {
             // C-style operators are rewritten into the DataTable expression keywords And, Or and
-            // Not.
-            expression = expression.Replace("&&", "And");
-            expression = expression.Replace("||", "Or");
+            // Not, and != into <>.
+            expression = expression.Replace("&&", " And ");
+            expression = expression.Replace("||", " Or ");
+            expression = expression.Replace("!=", "<>");
             expression = expression.Replace("!", "Not ");
             var st = GameUtils.CurrentTimeMillis();
 
