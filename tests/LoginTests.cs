@@ -339,5 +339,9 @@ public class LoginTests
         GameHost.Run(1.4f);
         Assert.NotNull(new CGSignTrigger(3).SendMessage().AddMessageEvent(d => Assert.Fail("TIPS reply parsed")));
         Assert.True(GameHost.RunUntil(() => GameHost.Text("_tips") == "该天奖励暂不可领取"));
+        // A reply is queued with its length.
+        var buffer = new AlroZa.MessageBuffer();
+        buffer.DecodeMsg(System.Text.Encoding.UTF8.GetBytes("{}"), "GCPing");
+        Assert.Equal(2, buffer.GetBufferedMessage().Length);
     }
 }

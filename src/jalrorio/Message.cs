@@ -42,6 +42,7 @@ namespace jalrorio {
         public Message(string type, byte[] mPayload) {
             this.mType = type;
             this.mPayload = mPayload;
+            this.mLength = mPayload.Length;
         }
     }
 }
