@@ -110,11 +110,15 @@ public class ServiceTests
                 System.Threading.Thread.Sleep(150);
                 UnityEngine.Debug.LogError("svc boom");
             }
+            // Another error with the same stack trace is a new error.
+            System.Threading.Thread.Sleep(150);
+            UnityEngine.Debug.LogError("svc other");
             System.Threading.Thread.Sleep(150);
             UnityEngine.Debug.LogException(new InvalidOperationException("svc bad"));
             Assert.True(GameHost.RunUntil(() => requests.Count("svc bad") > 0, 5));
-            Assert.Equal(1, requests.Count("https://crash-collector.example/MusicError ") - requests.Count("svc bad"));
+            Assert.Equal(2, requests.Count("https://crash-collector.example/MusicError ") - requests.Count("svc bad"));
             Assert.Equal(1, requests.Count("ErrorCondition:svc boom\n"));
+            Assert.Equal(1, requests.Count("ErrorCondition:svc other\n"));
             Assert.Equal(1, requests.Count("ErrorCondition:InvalidOperationException: svc bad\n"));
             Assert.Equal(0, requests.Count("before config") + requests.Count("not allowed"));
         }

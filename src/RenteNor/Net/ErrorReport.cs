@@ -79,8 +79,8 @@ namespace RenteNor.Net
                 lastPostTime = DateTime.Now;
                 return;
             } 
-            //错误日志或消息重复者过滤
-            if (errDic.ContainsKey(condition)||errDic.ContainsValue(stackTrace))
+            //错误消息重复者过滤
+            if (errDic.ContainsKey(condition))
             {
                 lastPostTime = DateTime.Now;
                 return;
