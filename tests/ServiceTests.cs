@@ -119,6 +119,7 @@ public class ServiceTests
             Assert.Equal(2, requests.Count("https://crash-collector.example/MusicError ") - requests.Count("svc bad"));
             Assert.Equal(1, requests.Count("ErrorCondition:svc boom\n"));
             Assert.Equal(1, requests.Count("ErrorCondition:svc other\n"));
+            Assert.True(requests.Framed("svc boom"));
             Assert.Equal(1, requests.Count("ErrorCondition:InvalidOperationException: svc bad\n"));
             Assert.Equal(0, requests.Count("before config") + requests.Count("not allowed"));
         }
@@ -216,7 +217,7 @@ public class ServiceTests
         Assert.Null(ObjectStorage.Default.Load<GameData>("missing"));
     }
 
-    /// <summary>The HTTP requests started while it lives (URL, then body), as .NET's HttpClient reports them.</summary>
+    /// <summary>The HTTP requests started while it lives (URL, then body, a char a byte), as .NET's HttpClient reports them.</summary>
     sealed class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
     {
         readonly List<string> sent = new List<string>();
@@ -232,6 +233,17 @@ public class ServiceTests
             lock (sent) return sent.Count(s => s.Contains(part));
         }
 
+        /// <summary>Whether the one body holding part starts with its own length as a big-endian short.</summary>
+        public bool Framed(string part)
+        {
+            lock (sent)
+            {
+                string body = sent.Single(s => s.Contains(part));
+                body = body.Substring(body.IndexOf(' ') + 1);
+                return (body[0] << 8 | body[1]) == body.Length;
+            }
+        }
+
         public void OnNext(DiagnosticListener listener)
         {
             if (listener.Name == "HttpHandlerDiagnosticListener") lock (sent) subscriptions.Add(listener.Subscribe(this));
@@ -241,7 +253,7 @@ public class ServiceTests
         {
             if (e.Key != "System.Net.Http.HttpRequestOut.Start") return;
             var request = (HttpRequestMessage)e.Value.GetType().GetProperty("Request").GetValue(e.Value);
-            string body = request.Content == null ? "" : Encoding.UTF8.GetString(request.Content.ReadAsByteArrayAsync().Result);
+            string body = request.Content == null ? "" : Encoding.Latin1.GetString(request.Content.ReadAsByteArrayAsync().Result);
             lock (sent) sent.Add(request.RequestUri + " " + body);
         }
 

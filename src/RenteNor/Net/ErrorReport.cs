@@ -110,6 +110,7 @@ namespace RenteNor.Net
             {
                 // Above short.MaxValue, 4 more bytes are added, and a zero short and the length
                 // with host bytes reversed go first; a 40000-byte payload gives dataLength 40008.
+                // Otherwise the length goes first as a short.
                 int dataLength = payload.Length + 4;
                 ByteBuffer buffer = null;
                 if (dataLength > 32767)
@@ -124,6 +125,7 @@ namespace RenteNor.Net
                 else
                 {
                     buffer = new ByteBuffer(dataLength);
+                    buffer.PutShort((short)dataLength);
                 }
 
                 buffer.Put(payload);
