@@ -92,6 +92,7 @@ public class ServiceTests
             Assert.True(GameHost.RunUntil(() => requests.Count("Event:") > 0, 5));
             Assert.Equal(1, requests.Count("https://event-collector.example/event"));
             Assert.Equal(1, requests.Count("Event:UIClick_level_rankMenu\nUIClick_level_rankMenu:"));
+            Assert.True(requests.Framed("Event:"));
         }
     }
 

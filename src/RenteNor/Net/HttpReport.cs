@@ -19,7 +19,7 @@ namespace RenteNor.Net
             {
                 // Same framing as ErrorReport.HttpPost, so change both together. Payloads over
                 // short.MaxValue get a zero short plus the length, with host bytes reversed, in
-                // front.
+                // front; others the length as a short.
                 int dataLength = payload.Length + 4;
                 ByteBuffer buffer = null;
                 if (dataLength > 32767)
@@ -34,6 +34,7 @@ namespace RenteNor.Net
                 else
                 {
                     buffer = new ByteBuffer(dataLength);
+                    buffer.PutShort((short)dataLength);
                 }
 
                 buffer.Put(payload);
