@@ -207,6 +207,7 @@ namespace RenteNor.Config
                 remoteLoaded = true;
                 text = www.text;
             }
+            www.Dispose();
             Debug.Log(text);
             yield return ParseConfig(text);
         }
