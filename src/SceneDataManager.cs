@@ -485,10 +485,9 @@ public class SceneDataManager : MonoBehaviour
                         }
                     }
 
-                    // Pending money is cleared and the tip time reset after every ping reply, even
-                    // when nothing was shown.
+                    // Pending money is cleared after every ping reply; the tip time is set only by
+                    // the notices of RefreshOnlineTips.
                     instance.loginData.onlineMoney = 0;
-                    instance.SetLastOfflineTipsTime( DateTime.Now);
                 });
             }
         }

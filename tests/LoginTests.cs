@@ -275,6 +275,10 @@ public class LoginTests
         GameHost.Tap("quickLogin");
         Assert.True(GameHost.RunUntil(() => GameHost.MainPage() != null && FriendDataManager.Instance.GetFriendNum() == 1));
 
+        // A ping with no friend money shows nothing and leaves the 5-minute clock as it was.
+        SceneDataManager.Instance.loginData.user.onlineMinute = -1;
+        GameHost.Run(61);
+        Assert.True(GameHost.RunUntil(() => SceneDataManager.Instance.loginData.user.onlineMinute >= 0), "ping without money");
         me.pendingFriendMoney = 1.5;
         GameHost.Run(61);
         Assert.True(GameHost.RunUntil(() => GameHost.Text("offineLineText") == "好友给你赚了<color=#FF0000>1.50元</color>"));
