@@ -532,10 +532,10 @@ public class SceneDataManager : MonoBehaviour
     public void WeChatLogin(Action successCallBack, Action failCallBack)
     {
         // A stored token reuses the guest login request; WeChat is only used by failing over to
-        // failCallBack.
+        // failCallBack, also when that login fails.
         if (!string.IsNullOrEmpty(Instance.GetWXToken()))
         {
-            VisitLogin(successCallBack);
+            VisitLogin(successCallBack, failCallBack);
             return;
         }
         failCallBack?.Invoke();

@@ -163,6 +163,18 @@ public class LoginTests
         LoginSceneManager.Instance.OnWXLoginButtonPress();
         Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelScene" && GameHost.MainPage() != null
             && SceneDataManager.Instance.loginState == LoginState.HaveLogin));
+        // The saved token's login is refused: the caller's failure path runs.
+        bool failed = false;
+        GameHost.server.refuseLogin = true;
+        try
+        {
+            SceneDataManager.Instance.WeChatLogin(null, () => failed = true);
+            Assert.True(GameHost.RunUntil(() => failed), "failure callback");
+        }
+        finally
+        {
+            GameHost.server.refuseLogin = false;
+        }
     }
 
     static void OpenWithdraw()

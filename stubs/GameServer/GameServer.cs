@@ -29,6 +29,8 @@ namespace GameServerStandIn
         public readonly List<UserRecord> Users = new List<UserRecord>();
         /// <summary>When set, served at /config instead of the shipped GameConfig.json.</summary>
         public string configJson;
+        /// <summary>When set, a guest login (/login/v2) is refused: loginResult false.</summary>
+        public bool refuseLogin;
         readonly string url;
         readonly object sync = new object();
         readonly Random random = new Random();
@@ -186,7 +188,7 @@ namespace GameServerStandIn
 
         object Handle(string path, JObject body, string token, string device)
         {
-            if (path == "/login/v2") return Login(body, token, device);
+            if (path == "/login/v2") return refuseLogin ? R("loginResult", false) : Login(body, token, device);
             if (path == "/wx/login/code" || path == "/wx/login/token")
             {
                 UserRecord w;
