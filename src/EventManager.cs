@@ -76,9 +76,8 @@ public class EventManager
     {
         if (eventsDic.ContainsKey(eventType))
         {
-            // A handler that adds or removes one for the same event throws, since the list changes
-            // during foreach.
-            foreach (var doEvent in eventsDic[eventType])
+            // A copy is walked, so a handler may add or remove one for the same event.
+            foreach (var doEvent in eventsDic[eventType].ToArray())
             {
                 doEvent?.Invoke();
             }

@@ -335,6 +335,10 @@ public class LoginTests
     public void MoneyEventRedrawsListeners()
     {
         GameHost.Login("login-49");
+        // A listener that removes itself while called: the ones after it still redraw.
+        System.Action once = null;
+        once = () => EventManager.Instance.RemoveEvent(EventManager.EventType.TotalMoney, once);
+        EventManager.Instance.AddEvent(EventManager.EventType.TotalMoney, once);
         GameHost.Tap("getCashButton");
         SceneDataManager.Instance.loginData.SetCurrMoney(2.5);
         Assert.Equal("2.5", GameHost.Text("playerMoney"));
