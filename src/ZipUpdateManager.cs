@@ -166,20 +166,25 @@ public class ZipUpdateManager : SingletonMonoBehaviour<ZipUpdateManager>
 
     /// <summary>
     /// Overwrites the local archive with the download, unpacks it into the same directory, then
-    /// reloads tables before the callback.
+    /// reloads tables before the callback. A failed download or unpack stops before the callback,
+    /// so the version is not stored and the next check downloads again; a failed download keeps
+    /// the local archive.
     /// </summary>
     IEnumerator startLoadZip(Action callBack)
     {
         WWW www = new WWW(ConfigManager<PuzzleConfig>.Instance.GetConfig().excelUpdateUrl);
 
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+            yield break;
 
         string basePath = GetLocalExcelDirectory();
         Debug.Log(basePath);
         byte[] buffer = www.bytes;
         File.WriteAllBytes(GetLocalExcelEncryPath(), buffer);
         //解压出来
-        ZipUpdateManager.UnzipFile(File.OpenRead(GetLocalExcelEncryPath()), basePath);
+        if (!ZipUpdateManager.UnzipFile(File.OpenRead(GetLocalExcelEncryPath()), basePath))
+            yield break;
         //加载excel数据到内存
         TemplateManager.Instance.Init();
         Debug.Log("excel更新成功");

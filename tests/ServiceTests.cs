@@ -199,6 +199,12 @@ public class ServiceTests
             ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = true);
             Assert.True(!done && GameHost.RunUntil(() => done));
             Assert.Equal(Config().excelMD5, ZipUpdateManager.getFileHash(data));
+            // A newer version whose download fails: the archive and the stored version stay, no callback.
+            Config().excelVersion = "1.0.2";
+            Config().excelUpdateUrl = GameHost.server.Url + "/missing.zip";
+            ZipUpdateManager.Instance.CheckUpdate(Config(), () => done = false);
+            Assert.False(GameHost.RunUntil(() => !done || ZipUpdateManager.getFileHash(data) != Config().excelMD5, 5));
+            Assert.Equal("1.0.1", PlayerPrefs.GetString("ExcelVersion"));
         }
         finally { File.WriteAllText(served, table); }
     }
