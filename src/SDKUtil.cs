@@ -78,6 +78,7 @@ public class SDKUtil : SingletonMonoBehaviour<SDKUtil>
         RenderTexture.active = null;
         Destroy(rt);
         callBack?.Invoke(screenShot.EncodeToJPG());
+        Destroy(screenShot);
     }
 
     /// <summary>
