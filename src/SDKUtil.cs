@@ -104,13 +104,16 @@ public class SDKUtil : SingletonMonoBehaviour<SDKUtil>
         StartCoroutine(LoadHeadIcon(url, callBack));
     }
     /// <summary>
-    /// callBack must not be null; it receives the downloaded bytes as Base64.
+    /// callBack must not be null; it receives the downloaded bytes as Base64, and is not called
+    /// when the download fails.
     /// </summary>
     IEnumerator LoadHeadIcon(string url, Action<string> callBack)
     {
         WWW headIcon = new WWW(url);
         yield return headIcon;
 
-        callBack(Convert.ToBase64String(headIcon.bytes));
+        if (string.IsNullOrEmpty(headIcon.error))
+            callBack(Convert.ToBase64String(headIcon.bytes));
+        headIcon.Dispose();
     }
 }
