@@ -138,7 +138,7 @@ public class PuzzleTransition : MonoBehaviour
         catch (Exception e)
         {
             _loading = false;
-            Console.WriteLine(e);
+            Debug.LogException(e);
         }
     }
 
