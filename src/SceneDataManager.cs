@@ -294,7 +294,8 @@ public class SceneDataManager : MonoBehaviour
             //保存游戏数据
             new CGExit(GetGameData()).SendMessage(5000);
         }
-        PlayerPrefs.SetString(PLAYER_GAME_DATA_KEY, JsonMapper.ToJson(gameData));
+        if (gameData != null)
+            PlayerPrefs.SetString(PLAYER_GAME_DATA_KEY, JsonMapper.ToJson(gameData));
     }
 
     public void SaveLoginData()
