@@ -221,11 +221,9 @@ public class LoginTests
         var popup = Object.FindObjectOfType<InfoSettingPopup>();
         // The reloaded scene's second SceneDataManager goes at once; it saves no game data it never had.
         var exceptions = new System.Collections.Generic.List<string>();
-        Application.LogCallback log = (c, s, t) => { if (t == LogType.Exception) exceptions.Add(c); };
-        Application.logMessageReceived += log;
+        Application.logMessageReceived += (c, s, t) => { if (t == LogType.Exception) exceptions.Add(c); };
         popup.GetComponentsInChildren<Button>(true).First(b => b.name == "logOutBtn").onClick.Invoke();
         Assert.True(GameHost.RunUntil(() => Program.Find<Button>("quickLogin") != null), "login screen");
-        Application.logMessageReceived -= log;
         Assert.Empty(exceptions);
         Assert.Equal("", SceneDataManager.Instance.GetWXToken());
         Assert.True(GameHost.RunUntil(() => GameHost.server.FindUser(u => u.deviceId == "login-9").gameData.Length > 0), "CGExit");
