@@ -1,4 +1,4 @@
-// The host's part (DESIGN.md "The start"): server stand-in, scene table, frame loop, and standard
+// The host's part: server stand-in, scene table, frame loop, and standard
 // input as the player's finger: "<name>" taps a Button/Toggle, "<InputField name> <text>" types,
 // "<Dropdown name> <index>" picks, "foreground" brings the app back, "show" lists what is on screen, "quit"
 // ends. "a/name" picks the same-named object that has an ancestor a.

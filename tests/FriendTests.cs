@@ -1,4 +1,4 @@
-// Friends, invites, share and rank jobs (issue 8), run from the start against the server stand-in.
+// Friends, invites, share and ranks: run from the start against the server stand-in.
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -24,7 +24,7 @@ public class FriendTests
         return me;
     }
 
-    // Job 32: the code, the friend counts, copy with its tip, the inviter button's label.
+    // The code, the friend counts, copy with its tip, the inviter button's label.
     [Fact]
     public void MyInviteCodeShowsCodeCountsAndCopies()
     {
@@ -41,7 +41,7 @@ public class FriendTests
         Assert.Equal(me.inviteCode.ToString(), GUIUtility.systemCopyBuffer);
     }
 
-    // Job 33 under its three prefab spellings: bad and unknown codes refused, another user's code shows that user.
+    // An invite code under its three prefab spellings: bad and unknown codes refused, another user's code shows that user.
     [Fact]
     public void InviterCodeRefusedOrShownUnderEachSpelling()
     {
@@ -90,7 +90,7 @@ public class FriendTests
         Assert.Equal("我的邀请者", GameHost.Text("playerBeInviteText"));
     }
 
-    // Job 34: the card, its QR code of shareUrl, the style arrows, both shares; nothing opens when not logged in.
+    // The card, its QR code of shareUrl, the style arrows, both shares; nothing opens when not logged in.
     [Fact]
     public void SharePopupShowsQrCodeAndShares()
     {
@@ -136,7 +136,7 @@ public class FriendTests
         Assert.Null(Program.Find<SharePopup>("SharePopup(Clone)"));
     }
 
-    // Job 35: the tier tabs list the friends; a row opens its details.
+    // The tier tabs list the friends; a row opens its details.
     [Fact]
     public void FriendListTiersAndDetails()
     {
@@ -161,7 +161,7 @@ public class FriendTests
         Assert.Equal("2023-11-15 06:13:20", GameHost.Text("FriendItem(Clone)/time"));
     }
 
-    // Job 36: summary with the stage from FriendMultiple, the income rows, the stage table, both explanations.
+    // Summary with the stage from FriendMultiple, the income rows, the stage table, both explanations.
     [Fact]
     public void FriendEarningsPages()
     {
@@ -207,7 +207,7 @@ public class FriendTests
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<TipsPopUp>(), p => p.GetComponentsInChildren<Text>().Any(t => t.text == "阶段目标说明"));
     }
 
-    // Job 37: the three tabs from the server, rank images for the top three; the PlayerPrefs cache when not logged in.
+    // The three tabs from the server, rank images for the top three; the PlayerPrefs cache when not logged in.
     [Fact]
     public void RankTabsAndCacheWhenNotLoggedIn()
     {

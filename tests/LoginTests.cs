@@ -1,4 +1,4 @@
-// Start-up, login and account jobs (issue 5), run from the start against the server stand-in.
+// Start-up, login and account: run from the start against the server stand-in.
 using System.IO;
 using System.Linq;
 using Config;
@@ -20,7 +20,7 @@ public class LoginTests
         Assert.True(GameHost.RunUntil(() => Program.Find<Button>("quickLogin") != null && SceneDataManager.Instance.isConfigLoadOver), "login screen");
     }
 
-    // Job 1: remote config, shipped-file fallback while the server is down, label saved, GameInit's guest login.
+    // Remote config, shipped-file fallback while the server is down, label saved, GameInit's guest login.
     [Fact]
     public void ConfigLoadsRemoteElseShippedFileThenGuestLogin()
     {
@@ -46,7 +46,7 @@ public class LoginTests
         Assert.True(GameHost.RunUntil(() => GameConfigHelper.IsRemoteConfigLoaded() && SceneDataManager.Instance.loginState == LoginState.HaveLogin), "remote retry");
     }
 
-    // Job 2: every table the jobs read is filled from Resources/Excels.
+    // Every table the game reads is filled from Resources/Excels.
     [Fact]
     public void TablesLoadEveryRow()
     {
@@ -65,7 +65,7 @@ public class LoginTests
         return File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Excels", table + ".txt")).Skip(1).Count(l => l.Trim().Length > 1);
     }
 
-    // Job 4: unticked agreement tip, progress bar, LevelScene with the server's money, token kept and reused at
+    // Unticked agreement tip, progress bar, LevelScene with the server's money, token kept and reused at
     // the next start.
     [Fact]
     public void QuickLoginNeedsAgreementAndReusesToken()
@@ -96,7 +96,7 @@ public class LoginTests
         Assert.Single(GameHost.server.Users.Where(u => u.deviceId == "login-4"));
     }
 
-    // Job 4 check: server maintenance opens the tips popup with the configured title and text.
+    // Server maintenance opens the tips popup with the configured title and text.
     [Fact]
     public void MaintenanceShowsConfiguredTip()
     {
@@ -119,7 +119,7 @@ public class LoginTests
         Assert.Equal("LoginScene", SceneManager.GetActiveScene().name);
     }
 
-    // Job 6: the two policy buttons open their pages.
+    // The two policy buttons open their pages.
     [Fact]
     public void PolicyButtonsOpenTheirPages()
     {
@@ -130,7 +130,7 @@ public class LoginTests
         Assert.EndsWith("/puzzle_user.html", Application.lastOpenedURL);
     }
 
-    // Job 7: the dropdown lists ServerDatas and a pick changes the request url.
+    // The dropdown lists ServerDatas and a pick changes the request url.
     [Fact]
     public void ServerPickChangesUrl()
     {
@@ -142,7 +142,7 @@ public class LoginTests
         Assert.Equal(GameHost.server.Url + "/", net.url);
     }
 
-    // Job 5: the WeChat button's handler as wired: no WeChat gives the tip, else it starts the login.
+    // The WeChat button's handler as wired: no WeChat gives the tip, else it starts the login.
     [Fact]
     public void WeChatLoginNeedsWeChatThenEntersHub()
     {
@@ -183,7 +183,7 @@ public class LoginTests
         Assert.Equal("tapped getCashBtn", GameHost.Tap("getCashBtn"));
     }
 
-    // Job 8: bind WeChat from the withdraw popup; a server refusal shows its TIP, a bind reloads scene 0 as the WeChat user.
+    // Bind WeChat from the withdraw popup; a server refusal shows its TIP, a bind reloads scene 0 as the WeChat user.
     [Fact]
     public void BindWeChatKeepsNewUserAndReloads()
     {
@@ -211,7 +211,7 @@ public class LoginTests
         Assert.Equal("login-8", PlayerPrefs.GetString(RenteNor.Utils.GameUtils.CommonUtils_UDID));
     }
 
-    // Job 9: the settings popup's (hidden) log-out button saves, clears the token and returns to the login screen.
+    // The settings popup's (hidden) log-out button saves, clears the token and returns to the login screen.
     [Fact]
     public void LogOutClearsTokenAndShowsLogin()
     {
@@ -229,7 +229,7 @@ public class LoginTests
         Assert.True(GameHost.RunUntil(() => GameHost.server.FindUser(u => u.deviceId == "login-9").gameData.Length > 0), "CGExit");
     }
 
-    // Job 10: CGExit carries GameData; a fresh start with no local save takes the server copy.
+    // CGExit carries GameData; a fresh start with no local save takes the server copy.
     [Fact]
     public void GameDataSavedToServerAndTakenOnFreshStart()
     {
@@ -244,7 +244,7 @@ public class LoginTests
         Assert.False(Program.Find<Toggle>("voiceToggle").isOn);
     }
 
-    // Jobs 11-12: hub money, tabs open their pages, and out of audit the avatar opens PlayerInfoPopup.
+    // Hub money, tabs open their pages, and out of audit the avatar opens PlayerInfoPopup.
     [Fact]
     public void HubTabsAndAvatarOutOfAudit()
     {
@@ -261,7 +261,7 @@ public class LoginTests
         Assert.True(Object.FindObjectOfType<RankPage>().gameObject.activeSelf);
     }
 
-    // Job 12: in audit the avatar is hidden, and so is the main tab.
+    // In audit the avatar is hidden, and so is the main tab.
     [Fact]
     public void AuditHidesAvatarAndMainTab()
     {
@@ -278,7 +278,7 @@ public class LoginTests
         Assert.Null(Program.Find<Toggle>("_mainMenuToggleItem/_toggle"));
     }
 
-    // Job 22: a ping every 60 s; friend money shows as the floating notice, then within 5 minutes on the marquee.
+    // A ping every 60 s; friend money shows as the floating notice, then within 5 minutes on the marquee.
     [Fact]
     public void PingShowsFriendEarnings()
     {
@@ -303,7 +303,7 @@ public class LoginTests
         Assert.True(GameHost.RunUntil(() => GameHost.Text("PaoMaDengManager/tips") == "您的好友帮您赚取了0.70元！", 60));
     }
 
-    // Job 47: a toast fades out after about 1.3 s, and one asked for meanwhile is dropped.
+    // A toast fades out after about 1.3 s, and one asked for meanwhile is dropped.
     [Fact]
     public void ToastDropsTipWhileShowing()
     {
@@ -319,7 +319,7 @@ public class LoginTests
         Assert.Equal("二", GameHost.Text("_tips"));
     }
 
-    // Job 48: an empty url shows a built-in icon, a served url the downloaded picture, cached.
+    // An empty url shows a built-in icon, a served url the downloaded picture, cached.
     [Fact]
     public void AvatarBuiltInOrDownloaded()
     {
@@ -334,7 +334,7 @@ public class LoginTests
         Assert.Equal(2, image.sprite.texture.width);
     }
 
-    // Job 49: a money change redraws every TotalMoney listener (hub and player page).
+    // A money change redraws every TotalMoney listener (hub and player page).
     [Fact]
     public void MoneyEventRedrawsListeners()
     {
@@ -349,7 +349,7 @@ public class LoginTests
         Assert.Contains("2.5", GameHost.Text("PlayerInfoPopup(Clone)/playerMoney"));
     }
 
-    // Job 44: a request before login starts a login instead; a TIPS reply becomes a toast.
+    // A request before login starts a login instead; a TIPS reply becomes a toast.
     [Fact]
     public void RequestBeforeLoginLogsInAndTipsReplyToasts()
     {

@@ -1,4 +1,4 @@
-// Issue 7: profile, withdrawal and settings jobs, run from the hub against the server stand-in.
+// Profile, withdrawal and settings: run from the hub against the server stand-in.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using RenteNor.Config;
