@@ -45,31 +45,31 @@ public class EventManager
 
     private Dictionary<EventType, List<Action>> eventsDic = new Dictionary<EventType, List<Action>>();
 
-    public void AddEvent(EventType eventType, Action doSth)
+    public void AddEvent(EventType eventType, Action handler)
     {
         if (!eventsDic.ContainsKey(eventType))
         {
             List<Action> actions=new List<Action>();
-            actions.Add(doSth);
+            actions.Add(handler);
             eventsDic.Add(eventType,actions);
         }
         else
         {
             // Adding the same delegate again moves it to the end, so it never runs twice for one
             // event.
-            if (eventsDic[eventType].Contains(doSth))
-                eventsDic[eventType].Remove(doSth);
-            eventsDic[eventType].Add(doSth);
+            if (eventsDic[eventType].Contains(handler))
+                eventsDic[eventType].Remove(handler);
+            eventsDic[eventType].Add(handler);
         }
     }
-    public void RemoveEvent(EventType eventType, Action doSth)
+    public void RemoveEvent(EventType eventType, Action handler)
     {
         if (!eventsDic.ContainsKey(eventType))
         {
             return;
         }
-        if (eventsDic[eventType].Contains(doSth))
-            eventsDic[eventType].Remove(doSth);
+        if (eventsDic[eventType].Contains(handler))
+            eventsDic[eventType].Remove(handler);
     }
 
     public void InvokeEventType(EventType eventType)
