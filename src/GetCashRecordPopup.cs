@@ -33,7 +33,7 @@ public class GetCashRecordPopup : Popup
               
                 relist.Reverse();
                 var _prefab = Resources.Load<GameObject>("Item/GetCashRecordItem");
-                uisc.OpenControl(_prefab, gc.record.Count, _prefab.gameObject.GetComponent<RectTransform>().rect.height,UpdateRankInfo);
+                uisc.OpenControl(_prefab, gc.record.Count, _prefab.gameObject.GetComponent<RectTransform>().rect.height,UpdateRecordInfo);
             }
         });
     }
@@ -42,7 +42,7 @@ public class GetCashRecordPopup : Popup
         Init();
     }
 
-   void UpdateRankInfo(int index,GameObject obj)
+   void UpdateRecordInfo(int index,GameObject obj)
    {
        obj.GetComponent<CashRecordItem>().Init(relist[index]);
    }
