@@ -53,7 +53,7 @@ public class CircleImage : BaseMeshEffect
             return;
         vh.Clear();
         // Angle step per segment; with 30 segments it is 12 degrees.
-        float degreeDelta = (float)(2 * Mathf.PI / segements);
+        float degreeDelta = 2 * Mathf.PI / segements;
         // Top-rect mode always draws the lower half circle, ignoring fillPercent.
         float percentage = IsTopRect ? 0.5f : fillPercent;
         // Truncates, so with 30 segments and fillPercent 0.55 it gives 16 segments.
