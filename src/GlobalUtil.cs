@@ -88,8 +88,7 @@ public static class GlobalUtil
     {
         // Restart loops jump back to full alpha each time instead of fading back in; the loop
         // never ends on its own.
-        Tweener t=trans.DOFade(fadeValue, fadeTime).SetLoops(-1, LoopType.Restart);
-        return t;
+        return trans.DOFade(fadeValue, fadeTime).SetLoops(-1, LoopType.Restart);
     }
     private static float maxBreath=1.02f;
     private static float minBreath=0.98f;
