@@ -27,8 +27,7 @@ public class ChangeNamePopUp : Popup {
             }
 
             new CGChangeName(tempName.Replace(" ", "")).SendMessage().AddMessageEvent(delegate(GCBase data) {
-                var gc = data as GCChangeName;
-                Handle(gc);
+                Handle(data as GCChangeName);
             });
 
           
