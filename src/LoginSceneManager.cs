@@ -239,8 +239,7 @@ public class LoginSceneManager : BaseScene
             Debug.Log("微信登录,用户已授权:" + result);
             new CGWXLoginCode(result).SendMessage().AddMessageEvent((data) =>
             {
-                GCWXLogin loginData = data as GCWXLogin;
-                SceneDataManager.Instance.WechatLoginInit(loginData, LoginFailHandle);
+                SceneDataManager.Instance.WechatLoginInit(data as GCWXLogin, LoginFailHandle);
             });
         }
         if (result == "用户拒绝授权" || result == "用户取消授权")
