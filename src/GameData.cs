@@ -54,8 +54,7 @@ public class GameData
         // at 10.
         if (PuzzleMatchManager.Instance != null && PuzzleMatchManager.Instance.gameConfig != null)
         {
-            GameConfiguration config = PuzzleMatchManager.Instance.gameConfig;
-            numlives = config.maxLives;
+            numlives = PuzzleMatchManager.Instance.gameConfig.maxLives;
         }
         else
         {
