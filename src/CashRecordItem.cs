@@ -84,7 +84,7 @@ public class CashRecordItem : MonoBehaviour
     {
         // The epoch is built with a fixed +8 hour offset, so times always display as UTC+8
         // whatever the device time zone.
-        DateTime dt1 = new DateTime(1970, 1, 1, 8, 0, 0);
-        return dt1.AddMilliseconds(timeInMillis);
+        DateTime epoch = new DateTime(1970, 1, 1, 8, 0, 0);
+        return epoch.AddMilliseconds(timeInMillis);
     }
 }
