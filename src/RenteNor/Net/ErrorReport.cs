@@ -31,7 +31,7 @@ namespace RenteNor.Net
         
         // 将这个脚本在加载之后绑定一个debug输出流监听方法
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
-        public static void DoSomething() {
+        public static void ListenForErrorLogs() {
             // Init must run before subscribing, because the handler reads errDic and userInfo on
             // the first error.
             Init();
