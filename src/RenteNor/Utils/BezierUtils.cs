@@ -100,12 +100,12 @@ namespace RenteNor.Utils{
             return path;
         }
 
-        public static Vector3[] ss(int s, Vector3 _surround, Vector3 _center){
+        public static Vector3[] SurroundSpiral(int points, Vector3 _surround, Vector3 _center){
             float radius = 5;
             float maxRadius = 10;
             float angle = 2;
-            Vector3[] path = new Vector3[s];
-            for(int i= 0;i<s;i++){
+            Vector3[] path = new Vector3[points];
+            for(int i= 0;i<points;i++){
                 radius-=i;
                 float r = Mathf.Lerp(0, maxRadius, radius);
 
