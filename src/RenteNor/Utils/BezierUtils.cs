@@ -3,12 +3,11 @@ using UnityEngine;
 namespace RenteNor.Utils{
     public class BezierUtils
     {
-        static Vector3 CalculateCubicBezierPoint (float t, Vector3 p0, Vector3 p1, Vector3 p2)
+        static Vector3 CalculateQuadraticBezierPoint (float t, Vector3 p0, Vector3 p1, Vector3 p2)
         {
             float u = 1f-t;
             float tt = t*t;
-            // This is the quadratic Bezier formula (1-t)²p0 + 2(1-t)t·p1 + t²p2, in spite of the
-            // method's name.
+            // This is the quadratic Bezier formula (1-t)²p0 + 2(1-t)t·p1 + t²p2.
             return u*u*p0 + 2f*u*t*p1 + tt*p2;
         }
 
@@ -25,7 +24,7 @@ namespace RenteNor.Utils{
             // t runs from 1/segmentNum to 1, so the start point is skipped and the last point
             // equals endPoint; segmentNum 4 gives t = 0.25, 0.5, 0.75, 1.
             for(int i= 1;i<=segmentNum;i++){
-                Vector3 p =  CalculateCubicBezierPoint(i/(float)segmentNum,startPoint,controlPoint,endPoint);
+                Vector3 p =  CalculateQuadraticBezierPoint(i/(float)segmentNum,startPoint,controlPoint,endPoint);
                 path[i-1] = p;
             }
             return path;
