@@ -13,8 +13,7 @@ namespace jalrorio {
             AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
             AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
-            string deviceId = secure.CallStatic<string>("getString", contentResolver, "android_id");
-            return deviceId;
+            return secure.CallStatic<string>("getString", contentResolver, "android_id");
         }
         public static string getDeviceUDID()
         {

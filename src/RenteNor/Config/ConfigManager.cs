@@ -153,8 +153,7 @@ namespace RenteNor.Config
         private string loadLocalGameConfig()
         {
             TextAsset configAsset = Resources.Load<TextAsset>("Configs/GameConfig/GameConfig");
-            string text = configAsset.text;
-            return text;
+            return configAsset.text;
         }
 
         private WWW loadRemoteConfig()

@@ -24,8 +24,7 @@ namespace RenteNor.Utils{
             // t runs from 1/segmentNum to 1, so the start point is skipped and the last point
             // equals endPoint; segmentNum 4 gives t = 0.25, 0.5, 0.75, 1.
             for(int i= 1;i<=segmentNum;i++){
-                Vector3 p =  CalculateQuadraticBezierPoint(i/(float)segmentNum,startPoint,controlPoint,endPoint);
-                path[i-1] = p;
+                path[i-1] = CalculateQuadraticBezierPoint(i/(float)segmentNum,startPoint,controlPoint,endPoint);
             }
             return path;
         }

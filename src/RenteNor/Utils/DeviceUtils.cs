@@ -18,8 +18,7 @@ namespace RenteNor.Utils
             AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
             AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
-            string deviceUDID = secure.CallStatic<string>("getString", contentResolver, "android_id");
-            return deviceUDID;
+            return secure.CallStatic<string>("getString", contentResolver, "android_id");
         }
         public static string getDeviceUDID(){
             // Unity's own identifier, which works on every platform, unlike the Android-only
