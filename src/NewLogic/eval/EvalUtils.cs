@@ -74,10 +74,10 @@ namespace NewLogic.eval
 
             // RESULT sits at index Count+1 because the value columns take 0 to Count-1 and RAND
             // takes Count. With two values, RAND is column 2 and RESULT is column 3.
-            object value1 = dataTable.Rows[0][values.Count+1];
+            object result = dataTable.Rows[0][values.Count+1];
 
             var et = GameUtils.CurrentTimeMillis();
-            return (bool)value1;
+            return (bool)result;
         }
     }
 }
