@@ -50,8 +50,7 @@ namespace Config
         // 加载模板Json表格
         private T LoadTemplate<T>(string file) 
         {
-            var temp = Resources.Load<TextAsset>("Data/Templates/" + file).text;
-            return JsonUtility.FromJson<T>(temp);
+            return JsonUtility.FromJson<T>(Resources.Load<TextAsset>("Data/Templates/" + file).text);
         }
 
         private Dictionary<Type, Dictionary<int, TemplateObject>> _tables = new Dictionary<Type, Dictionary<int, TemplateObject>>();
