@@ -139,12 +139,12 @@ namespace DalnoRa.Game.Popups
             // callback, after the video rewards the player.
             PuzzleADManager.Instance.ShowRewardVideo("BuyBoosters", () =>
                 {
-                    int numBoosters2 = SceneDataManager.Instance.GetGameData()
+                    int numBoosters = SceneDataManager.Instance.GetGameData()
                         .GetBoosterNumById((int) buyButton.boosterType);
-                    numBoosters2 += PuzzleMatchManager.Instance.gameConfig.ingameBoosterAmount[buyButton.boosterType];
+                    numBoosters += PuzzleMatchManager.Instance.gameConfig.ingameBoosterAmount[buyButton.boosterType];
                     SceneDataManager.Instance.GetGameData()
-                        .SetBoosterNumById((int) buyButton.boosterType, numBoosters2);
-                    buyButton.UpdateAmount(numBoosters2);
+                        .SetBoosterNumById((int) buyButton.boosterType, numBoosters);
+                    buyButton.UpdateAmount(numBoosters);
                     Close();
                 });
         }
