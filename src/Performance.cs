@@ -70,14 +70,14 @@ public class Performance : MonoBehaviour
         unityArmatureComponent.transform.localPosition = Vector3.zero;
         
         
-        var bnim = new GameObject("测试").AddComponent<Image>();
-        bnim.transform.SetParent(this.transform);
-        bnim.rectTransform.sizeDelta = new Vector2(width, height);
+        var boundsImage = new GameObject("测试").AddComponent<Image>();
+        boundsImage.transform.SetParent(this.transform);
+        boundsImage.rectTransform.sizeDelta = new Vector2(width, height);
         // Raised by half its height, so with the default centre pivot its bottom edge sits at the
         // armature origin.
-        bnim.transform.localPosition = new Vector3(0,height/2,0);
+        boundsImage.transform.localPosition = new Vector3(0,height/2,0);
         // Alpha 0 keeps the Image invisible while it still covers the area.
-        bnim.color = new Color(0,0,0,0);
+        boundsImage.color = new Color(0,0,0,0);
         
         
         // Loops forever between normal colour and half grey, taking 1 s each way (Yoyo).
