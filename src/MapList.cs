@@ -162,18 +162,18 @@ public class MapList : MonoBehaviour
         // Finds the page holding nowLevel and the level's place within that page. With 15 levels
         // per page and nowLevel 20, this ends with pagerIndex 1 and nowRealMapLevel 5. A level up
         // to the first page's count skips the loop and stays on page 0.
-        int tmp = mapPrefabList[0].GetComponentsInChildren<LevelButton>().Length;
+        int pageLastLevel = mapPrefabList[0].GetComponentsInChildren<LevelButton>().Length;
         int nowRealMapLevel = nowLevel;
-        while (tmp < nowLevel)
+        while (pageLastLevel < nowLevel)
         {
             for (int i = 0; i < mapPrefabList.Length; i++)
             {
                 realMapIndex = (i + 1) % mapPrefabList.Length;
                 int sumLevelNum = GetMapListItem(i).GetComponentsInChildren<LevelButton>().Length;
-                tmp += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
+                pageLastLevel += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
                 nowRealMapLevel -= sumLevelNum;
                 pagerIndex++;
-                if(tmp >= nowLevel)
+                if(pageLastLevel >= nowLevel)
                 {
                     break;
                 }
@@ -202,18 +202,18 @@ public class MapList : MonoBehaviour
         ///求出当前关卡在第几张图
         int pagerIndex = 0;
         int realMapIndex = 0;
-        int tmp = mapPrefabList[0].GetComponentsInChildren<LevelButton>().Length;
+        int pageLastLevel = mapPrefabList[0].GetComponentsInChildren<LevelButton>().Length;
         int nowRealMapLevel = nowLevel;
-        while (tmp < nowLevel)
+        while (pageLastLevel < nowLevel)
         {
             for (int i = 0; i < mapPrefabList.Length; i++)
             {
                 realMapIndex = (i + 1) % mapPrefabList.Length;
                 int sumLevelNum = GetMapListItem(i).GetComponentsInChildren<LevelButton>().Length;
-                tmp += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
+                pageLastLevel += GetMapListItem(realMapIndex).GetComponentsInChildren<LevelButton>().Length;
                 nowRealMapLevel -= sumLevelNum;
                 pagerIndex++;
-                if (tmp >= nowLevel)
+                if (pageLastLevel >= nowLevel)
                 {
                     break;
                 }
