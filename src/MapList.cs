@@ -66,7 +66,7 @@ public class MapList : MonoBehaviour
         float designAspect = 1.7777778f;
         // Scales the viewport height by the screen's aspect relative to 16:9. A 1080x1920 screen
         // gives 1920/1080/1.7778*1920 = 1920, and a 1080x2340 screen gives 2340.
-        float realLength = (float)Screen.height / (float)Screen.width / designAspect * mapLength;
+        float realLength = (float)Screen.height / Screen.width / designAspect * mapLength;
         (map.transform as RectTransform).sizeDelta = new Vector2((map.transform as RectTransform).sizeDelta.x, realLength);
         avatar = Instantiate(avatarPrefab);
         // Passing false keeps the prefab's local position and scale under the scroll content.
