@@ -15,15 +15,15 @@ public class MenuToggleItem : MonoBehaviour
         _toggle.onValueChanged.AddListener(SelfToggleAction);
     }
 
-    public void AddOnClickEvent(System.Action<bool> doSome)
+    public void AddOnClickEvent(System.Action<bool> onToggle)
     {
         // Removes every listener, including the one added in Awake, so the new handler has to call
         // SelfToggleAction again itself.
         _toggle.onValueChanged.RemoveAllListeners();
         _toggle.onValueChanged.AddListener((bool state) => {
             SelfToggleAction(state);
-            if (doSome != null)
-                doSome(state);
+            if (onToggle != null)
+                onToggle(state);
         });
     }
 
