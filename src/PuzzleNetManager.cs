@@ -161,13 +161,13 @@ public class PuzzleNetManager : SingletonMonoBehaviour<PuzzleNetManager>
 
         try
         {
-            GCBase settings = null;
+            GCBase parsedMessage = null;
             bool isParsed =false;
             try
             {
                 // The class is found from the message type name, so a type with no matching class
                 // fails here and is only logged.
-                settings = (GCBase)JsonMapper.ToObject(respnseMessage, GameUtils.GetClassByName(message.Type));
+                parsedMessage = (GCBase)JsonMapper.ToObject(respnseMessage, GameUtils.GetClassByName(message.Type));
                 isParsed=true;
             }
             catch (Exception e)
@@ -177,7 +177,7 @@ public class PuzzleNetManager : SingletonMonoBehaviour<PuzzleNetManager>
 
             // The handler runs only when parsing succeeded, so a handler never receives a null
             // from a failed parse.
-            if(_messagesEventDic.ContainsKey(message.Type)&&isParsed)_messagesEventDic[message.Type]?.Invoke(settings);
+            if(_messagesEventDic.ContainsKey(message.Type)&&isParsed)_messagesEventDic[message.Type]?.Invoke(parsedMessage);
         }
         catch (Exception e)
         {
