@@ -137,12 +137,12 @@ public class PuzzleNetManager : SingletonMonoBehaviour<PuzzleNetManager>
             Debug.Log("收到服务器消息");
             while (index < respnseMessageList.Length)
             {
-                string temp = "";
+                string segment = "";
                 for (int i = index; i < (respnseMessageList.Length > index + 200 ? index + 200 : respnseMessageList.Length); i++)
                 {
-                    temp += respnseMessageList[i];
+                    segment += respnseMessageList[i];
                 }
-                Debug.Log(temp);
+                Debug.Log(segment);
                 index += 200;
             }
         }
