@@ -121,26 +121,26 @@ public class RankPage : MonoBehaviour, IPage
     {
         if (SceneDataManager.Instance.loginState != LoginState.HaveLogin)
         {
-            GameObject temp = Resources.Load<GameObject>(itemPath);
+            GameObject itemPrefab = Resources.Load<GameObject>(itemPath);
 
             if (currChose == 1)
             {
-                uisc.OpenControl(temp, starList.Count, itemHeight, UpdateStarRankInfo);
+                uisc.OpenControl(itemPrefab, starList.Count, itemHeight, UpdateStarRankInfo);
             }
             else if (currChose == 2)
             {
-                uisc.OpenControl(temp, goldList.Count, itemHeight, UpdateGoldRankInfo);
+                uisc.OpenControl(itemPrefab, goldList.Count, itemHeight, UpdateGoldRankInfo);
             }
             else if (currChose == 3)
             {
-                uisc.OpenControl(temp, levelList.Count, itemHeight, UpdateLevelRankInfo);
+                uisc.OpenControl(itemPrefab, levelList.Count, itemHeight, UpdateLevelRankInfo);
             }
         }
         else
         {
             if (currChose == 1)
             {
-                GameObject temp = Resources.Load<GameObject>(itemPath);
+                GameObject itemPrefab = Resources.Load<GameObject>(itemPath);
                 // An empty list always triggers a request, even inside the hour, so a server
                 // answer with no entries is requested again on every tab open.
                 if (starList.Count == 0 || (DateTime.Now - getStarRankTime).TotalHours > 1)
@@ -153,41 +153,41 @@ public class RankPage : MonoBehaviour, IPage
                         // arrives.
                         starList = res.rankList;
                         if (currChose == 1)
-                            uisc.OpenControl(temp, starList.Count, itemHeight, UpdateStarRankInfo);
+                            uisc.OpenControl(itemPrefab, starList.Count, itemHeight, UpdateStarRankInfo);
                         getStarRankTime = DateTime.Now;
                         SaveRankData(2, res);
                     });
                 }
                 else
                 {
-                    uisc.OpenControl(temp, starList.Count, itemHeight, UpdateStarRankInfo);
+                    uisc.OpenControl(itemPrefab, starList.Count, itemHeight, UpdateStarRankInfo);
                 }
                 
             }
             else if (currChose == 2)
             {
-                GameObject temp = Resources.Load<GameObject>(itemPath);
+                GameObject itemPrefab = Resources.Load<GameObject>(itemPath);
                 if (goldList.Count == 0 || (DateTime.Now - getGoldRankTime).TotalHours > 1)
                 {
                     new CGRank(1).SendMessage(5000).AddMessageEvent((data) => {
                         var res = data as GCRank;
                         goldList = res.rankList;
                         if (currChose == 2)
-                            uisc.OpenControl(temp, goldList.Count, itemHeight, UpdateGoldRankInfo);
+                            uisc.OpenControl(itemPrefab, goldList.Count, itemHeight, UpdateGoldRankInfo);
                         getGoldRankTime = DateTime.Now;
                         SaveRankData(1, res);
                     });
                 }
                 else
                 {
-                    uisc.OpenControl(temp, goldList.Count, itemHeight, UpdateGoldRankInfo);
+                    uisc.OpenControl(itemPrefab, goldList.Count, itemHeight, UpdateGoldRankInfo);
 
                 }
                 
             }
             else if (currChose == 3)
             {
-                GameObject temp = Resources.Load<GameObject>(itemPath);
+                GameObject itemPrefab = Resources.Load<GameObject>(itemPath);
 
                 if (levelList.Count == 0 || (DateTime.Now - getLevelRankTime).TotalHours > 1)
                 {
@@ -195,14 +195,14 @@ public class RankPage : MonoBehaviour, IPage
                         var res = data as GCRank;
                         levelList = res.rankList;
                         if (currChose == 3)
-                            uisc.OpenControl(temp, levelList.Count, itemHeight, UpdateLevelRankInfo);
+                            uisc.OpenControl(itemPrefab, levelList.Count, itemHeight, UpdateLevelRankInfo);
                         getLevelRankTime = DateTime.Now;
                         SaveRankData(3, res);
                     });
                 }
                 else
                 {
-                    uisc.OpenControl(temp, levelList.Count, itemHeight, UpdateLevelRankInfo);
+                    uisc.OpenControl(itemPrefab, levelList.Count, itemHeight, UpdateLevelRankInfo);
                 }
                 
             }
