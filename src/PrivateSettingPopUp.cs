@@ -68,8 +68,7 @@ public class PrivateSettingPopUp : DalnoRa.Core.Popup
             SceneDataManager.Instance.loginData.user.hideToInviter = !SceneDataManager.Instance.loginData.user.hideToInviter;
             // Type 1 is the inviter setting. The value sent is the new hide state.
             new CGHideInfo(1,!fatherCanSeeToggle.isOn).SendMessage().AddMessageEvent((GCBase data)=>{
-                GCHideInfo gCHideInfo = data as GCHideInfo;
-                HandlePrivate(gCHideInfo);
+                HandlePrivate(data as GCHideInfo);
             });
         }
 
@@ -81,8 +80,7 @@ public class PrivateSettingPopUp : DalnoRa.Core.Popup
                 Debug.Log("发送好友可见");
             SceneDataManager.Instance.loginData.user.hideToFriend = !SceneDataManager.Instance.loginData.user.hideToFriend;
             new CGHideInfo(2,!friendCanSeeToggle.isOn).SendMessage().AddMessageEvent((GCBase data)=>{
-                GCHideInfo gCHideInfo = data as GCHideInfo;
-                HandlePrivate(gCHideInfo);
+                HandlePrivate(data as GCHideInfo);
             });
         }
     }
