@@ -138,9 +138,7 @@ public class NewGetCashPopup : Popup
 
 	private void RefreshWXState()
 	{
-        var loginData = SceneDataManager.Instance.loginData;
-
-        isBindWX = !string.IsNullOrEmpty(loginData.user.wxUserInfo);
+        isBindWX = !string.IsNullOrEmpty(SceneDataManager.Instance.loginData.user.wxUserInfo);
 
         bindWX.SetActive(!isBindWX);
 	}
