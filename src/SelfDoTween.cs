@@ -23,8 +23,7 @@ public class SelfDoTween : MonoBehaviour
             // Breathing: scales between the start scale and 1.2 times it, and swings between +20°
             // and -20°, each over 1 s, looping forever.
             case TweenType.Huxi:
-                Vector3 temp = transform.localScale;
-                transform.DOScale(temp * 1.2f, 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
+                transform.DOScale(transform.localScale * 1.2f, 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
                 transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 20));
                 transform.DOLocalRotate(new Vector3(0, 0, -20), 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
                 break;
