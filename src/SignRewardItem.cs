@@ -42,8 +42,7 @@ public class SignRewardItem : MonoBehaviour {
                     // day stays -1 until SetNormalRewardState assigns it, so clicks before that
                     // send nothing.
                     if (day != -1) {
-                        CGSignTrigger trigger = new CGSignTrigger (day);
-                        trigger.SendMessage (5000).
+                        new CGSignTrigger (day).SendMessage (5000).
                         AddMessageEvent ((data) => {
                             GCSignTrigger gcTrigger = data as GCSignTrigger;
                             SceneDataManager.Instance.loginData.SetSignList (gcTrigger.signList);
