@@ -89,8 +89,7 @@ public class SignPopup : DalnoRa.Core.Popup
             if (i < signCount)
             {
 
-                SignRewardObject rewardObj = Config.TemplateManager.Instance.GetData<SignRewardObject>(7);
-                SignRewardData record = rewardObj.GetRewardData()[i];
+                SignRewardData record = Config.TemplateManager.Instance.GetData<SignRewardObject>(7).GetRewardData()[i];
                 sevenSignRewradItems[i].SetRewardInfo(RewardManager.Instance.GetRewardSprite(record), RewardManager.GetRewardDesc(record));
             }
             else
