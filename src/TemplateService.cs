@@ -95,8 +95,7 @@ public class TemplateService
         while (!string.IsNullOrEmpty(line) && line.Trim().Length > 1)
         {
             // Cells are split on '/', not commas.
-            var strs = line.Split('/');
-            var obj = ParseTableRow<T>(strs);
+            var obj = ParseTableRow<T>(line.Split('/'));
             // A duplicate id throws here, and since the table is stored only at the end, the type
             // stays unloaded.
             tb.Add(obj.id, obj);
