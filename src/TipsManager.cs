@@ -51,14 +51,14 @@ public class TipsManager : MonoBehaviour
         _tipsFather.DOFade(0,0);
         _tips.DOFade(0,0);
         _tips.text = s;
-        var f = s.Length * _tips.fontSize;
-        var t = 100;
-        while (f > _tipsFather.rectTransform.rect.width)
+        var textWidth = s.Length * _tips.fontSize;
+        var height = 100;
+        while (textWidth > _tipsFather.rectTransform.rect.width)
         {
-            f -= 900;
-            t *= 2;
+            textWidth -= 900;
+            height *= 2;
         }
-        _tipsFather.GetComponent<RectTransform>().sizeDelta = new Vector2(900,t);
+        _tipsFather.GetComponent<RectTransform>().sizeDelta = new Vector2(900,height);
         _tipsFather.gameObject.SetActive(true);
         _tipsFather.DOFade(0.8f, 0.3f);
         _tips.DOFade(1f, 0.3f);
