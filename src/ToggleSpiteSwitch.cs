@@ -5,16 +5,16 @@ public class ToggleSpiteSwitch : MonoBehaviour
 {
     [SerializeField] private Sprite on;
     [SerializeField] private Sprite Off;
-    Toggle t;
-    Image I;
+    Toggle toggle;
+    Image image;
 
     private void Awake()
     {
-        t = GetComponent<Toggle>();
-        I = GetComponent<Image>();
-        t.onValueChanged.AddListener(a =>
+        toggle = GetComponent<Toggle>();
+        image = GetComponent<Image>();
+        toggle.onValueChanged.AddListener(isOn =>
         {
-            I.sprite = a?on:Off;
+            image.sprite = isOn?on:Off;
         });
     }
 
@@ -23,6 +23,6 @@ public class ToggleSpiteSwitch : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        I.sprite = t.isOn?on:Off;
+        image.sprite = toggle.isOn?on:Off;
     }
 }
