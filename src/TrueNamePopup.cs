@@ -54,9 +54,9 @@ public class TrueNamePopup : DalnoRa.Core.Popup
                 return;
             }
             new CGTrueName(realName,cardId).SendMessage().AddMessageEvent((GCBase data)=>{
-                GCTrueName temp = data as GCTrueName;
+                GCTrueName gcTrueName = data as GCTrueName;
 
-                if(temp.result)
+                if(gcTrueName.result)
                 {
                     // The flag is set locally, so reopening the popup goes straight to the
                     // completed page.
