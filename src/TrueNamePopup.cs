@@ -34,9 +34,9 @@ public class TrueNamePopup : DalnoRa.Core.Popup
         {
             realName = name;
         });
-        cardIdInputField.onEndEdit.AddListener((name) =>
+        cardIdInputField.onEndEdit.AddListener((id) =>
         {
-            cardId = name;
+            cardId = id;
         });
         OkBtn.onClick.AddListener(() =>
         {
