@@ -79,14 +79,14 @@ public class ZipUpdateManager : SingletonMonoBehaviour<ZipUpdateManager>
     bool CheckMD5Verify(PuzzleConfig config)
     {
         bool isSuccess = false;
-        char[] c1 = config.excelMD5.ToCharArray();
-        char[] c2 = getFileHash(GetLocalExcelEncryPath()).ToCharArray();
-        if (c1.Length == c2.Length)
+        char[] configHash = config.excelMD5.ToCharArray();
+        char[] localHash = getFileHash(GetLocalExcelEncryPath()).ToCharArray();
+        if (configHash.Length == localHash.Length)
         {
             isSuccess = true;
-            for (int i = 0; i < c1.Length; i++)
+            for (int i = 0; i < configHash.Length; i++)
             {
-                if (c1[i] != c2[i])
+                if (configHash[i] != localHash[i])
                 {
                     isSuccess = false;
                     break;
