@@ -269,12 +269,12 @@ public class ZipUpdateManager : SingletonMonoBehaviour<ZipUpdateManager>
                                     byte[] bytes = new byte[1024];
                                     while (true)
                                     {
-                                        int readFiles = zip.Read(bytes, 0, bytes.Length);
-                                        if (readFiles <= 0)
+                                        int bytesRead = zip.Read(bytes, 0, bytes.Length);
+                                        if (bytesRead <= 0)
                                         {
                                             break;
                                         }
-                                        fs.Write(bytes, 0, readFiles);
+                                        fs.Write(bytes, 0, bytesRead);
                                     }
 
                                     if (unzipCallback != null) unzipCallback.OnPostUnzip(entry);
