@@ -38,13 +38,13 @@ public class TopBack : MonoBehaviour {
         SetTitleColor(_color);
     }
 
-    public void SetClickEvent(Action doSth) {
+    public void SetClickEvent(Action callBack) {
         // Clearing first means repeated calls replace the handler instead of stacking; the button
-        // sound plays even when doSth is null.
+        // sound plays even when callBack is null.
         onClickBack.onClick.RemoveAllListeners();
         onClickBack.onClick.AddListener(() => {
             SoundManager.instance.PlayButtonSound();
-            doSth?.Invoke();
+            callBack?.Invoke();
         });
     }
 
