@@ -113,7 +113,7 @@ namespace RenteNor.Net
                 // Otherwise the length goes first as a short.
                 int dataLength = payload.Length + 4;
                 ByteBuffer buffer = null;
-                if (dataLength > 32767)
+                if (dataLength > short.MaxValue)
                 {
                     dataLength = dataLength + 4;
                     buffer = new ByteBuffer(dataLength);

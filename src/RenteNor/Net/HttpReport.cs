@@ -22,7 +22,7 @@ namespace RenteNor.Net
                 // front; others the length as a short.
                 int dataLength = payload.Length + 4;
                 ByteBuffer buffer = null;
-                if (dataLength > 32767)
+                if (dataLength > short.MaxValue)
                 {
                     dataLength = dataLength + 4;
                     buffer = new ByteBuffer(dataLength);
