@@ -27,7 +27,7 @@ namespace RenteNor.i18n
                 defaultFont = Resources.Load<Font>("new");
             }
             this.text = this.GetComponent<Text>();
-            this.text.text = this.text.text = Lang.Instance.translate(this.text.text);
+            this.text.text = Lang.Instance.translate(this.text.text);
             if (defaultFont != null)
             {
                 this.text.font = defaultFont;
