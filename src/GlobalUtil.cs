@@ -83,12 +83,12 @@ public static class GlobalUtil
     /// <summary>
     /// 添加渐隐动画
     /// </summary>
-    /// <param name="trans"></param>
-    public static Tweener AddFadeAnim(this Image trans)
+    /// <param name="image"></param>
+    public static Tweener AddFadeAnim(this Image image)
     {
         // Restart loops jump back to full alpha each time instead of fading back in; the loop
         // never ends on its own.
-        return trans.DOFade(fadeValue, fadeTime).SetLoops(-1, LoopType.Restart);
+        return image.DOFade(fadeValue, fadeTime).SetLoops(-1, LoopType.Restart);
     }
     private static float maxBreath=1.02f;
     private static float minBreath=0.98f;
