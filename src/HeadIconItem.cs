@@ -57,9 +57,9 @@ public class HeadIconItem : MonoBehaviour
             byte[] bytefromBase = System.Convert.FromBase64String(data);
             // The size is set by Start; LoadImage resizes the texture to the real image size
             // anyway.
-            Texture2D texBG = new Texture2D((int)headWidth, (int)headHeight);
-            texBG.LoadImage(bytefromBase);
-            Sprite sprite = Sprite.Create(texBG, new Rect(0, 0, texBG.width, texBG.height), new Vector2(0.5f, 0.5f));
+            Texture2D headTexture = new Texture2D((int)headWidth, (int)headHeight);
+            headTexture.LoadImage(bytefromBase);
+            Sprite sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(0.5f, 0.5f));
             if (FriendDataManager.Instance.headIconDic.ContainsKey(url))
             {
                 FriendDataManager.Instance.headIconDic[url] = sprite;
